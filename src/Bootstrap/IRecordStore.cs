@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
+
+namespace Bootstrap;
+
+/// <summary>
+/// Lists saved records read-only; saving returns a Task for callers to await.
+/// </summary>
+interface IRecordStore
+{
+    IReadOnlyList<O> GetAll();
+    Task SaveAsync(O p0);
+}

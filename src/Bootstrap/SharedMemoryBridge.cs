@@ -1,0 +1,28 @@
+using System.IO.MemoryMappedFiles;
+using System.Text;
+
+namespace Bootstrap;
+
+public sealed partial class SharedMemoryBridge : IDisposable {
+	readonly MemoryMappedFile shared, ack;
+	readonly MemoryMappedViewAccessor sharedView, ackView; uint sequence, ackSequence, maxSpecials;
+	public uint AttachedPid => sharedView.ReadUInt32(12);
+	public void WriteConfig(bool enabled, float acceptanceDegrees = 15) {
+		// The angle is limited to 5..50 degrees. The offsets are a layout the native side also
+		// reads: a float at 80, a uint flag at 64, a 64-bit tick stamp at 72.
+		sharedView.Write(80, Math.Clamp(acceptanceDegrees, 5, 50)); sharedView.Write(64, enabled ? 1u : 0u); sharedView.Write(72, (ulong)Environment.TickCount64);
+	}
+	public void WriteHeartbeat(bool visible) {
+		ackView.Write(64, visible ? 1u : 0u); ackView.Write(72, (ulong)Environment.TickCount64);
+		if(!visible) layoutEditor.BeginLayoutEditSession(false);
+	}
+	/// <summary>
+	/// Disabled config and a hidden heartbeat are written before the views close. Each view is
+	/// disposed before its file.
+	/// </summary>
+	public void Dispose() { WriteConfig(false); WriteHeartbeat(false); ackView.Dispose(); ack.Dispose(); sharedView.Dispose(); shared.Dispose(); }
+	/// <summary>
+	/// Reads UTF-16 text with trailing NULs removed.
+	/// </summary>
+	string ReadString(int offset, int bytes) { var data = new byte[bytes]; ackView.ReadArray(offset, data, 0, bytes); return Encoding.Unicode.GetString(data).TrimEnd((char)0); }
+}

@@ -1,0 +1,332 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Media;
+using Bootstrap;
+using Resources;
+
+namespace LastEpochMultiPilot;
+
+/// <summary>
+/// Overlay panel listing up to twelve recent pickups. In edit mode it shows a header for dragging
+/// and a corner handle for resizing, and stores its bounds in options as fractions of the game
+/// area.
+/// </summary>
+sealed class LootHistoryWindow : GameHudWindow
+{
+    readonly Border panel;
+    readonly StackPanel rows;
+    readonly Dictionary<string, LootEntryView> rowCache = [];
+    readonly Thumb move;
+    readonly Thumb resize;
+    readonly Grid editHeader;
+    readonly TextBlock empty;
+    readonly Action save;
+    readonly Action finishEdit;
+    readonly GameHudOptions options;
+    Area area;
+    bool showingEdit;
+    readonly Brush editBorder =
+        new SolidColorBrush(Color.FromRgb(0xa6, 0x82, 0xe3));
+    readonly Brush editBackground =
+        new SolidColorBrush(Color.FromArgb(0xda, 12, 18, 27));
+
+    internal LootHistoryWindow(
+        GameHudOptions options,
+        Action save,
+        Action finishEdit)
+    {
+        this.options = options;
+        this.save = save;
+        this.finishEdit = finishEdit;
+        rows = new()
+        {
+            Margin = new(0, 3, 0, 3)
+        };
+        var stack = new Grid();
+        stack.RowDefinitions.Add(new()
+        {
+            Height = GridLength.Auto
+        });
+        stack.RowDefinitions.Add(new());
+        // The right margin keeps the drag surface clear of the finish button, which takes 61 wide
+        // plus a 4 margin, so clicks reach the button.
+        move = new()
+        {
+            Cursor = System.Windows.Input.Cursors.SizeAll,
+            Focusable = false,
+            Opacity = 0,
+            Background = Brushes.Transparent,
+            Margin = new(0, 0, 69, 0)
+        };
+        editHeader = new()
+        {
+            Height = 33,
+            Background = new SolidColorBrush(
+                Color.FromRgb(57, 48, 81)),
+            Visibility = Visibility.Collapsed
+        };
+        editHeader.Children.Add(move);
+        editHeader.Children.Add(
+            new TextBlock
+            {
+                Text = LookupData.HistoryMove(),
+                Margin = new(11, 8, 0, 0),
+                IsHitTestVisible = false,
+                FontSize = 12,
+                Foreground = Brushes.White
+            });
+        var exit = new Button
+        {
+            Content = LookupData.FinishEditText(),
+            Focusable = false,
+            Width = 61,
+            Height = 27,
+            Padding = new(5, 3, 5, 3),
+            HorizontalAlignment = System.Windows.HorizontalAlignment.Right,
+            Margin = new(0, 3, 4, 3)
+        };
+        exit.Click += (_, _) => finishEdit();
+        editHeader.Children.Add(exit);
+        stack.Children.Add(editHeader);
+        var content = new Grid
+        {
+            ClipToBounds = true
+        };
+        content.Children.Add(rows);
+        empty = new()
+        {
+            Text = LookupData.HistoryEmpty(),
+            FontSize = 13,
+            Foreground = new SolidColorBrush(
+                Color.FromRgb(188, 198, 215)),
+            Margin = new(12, 12, 12, 22),
+            TextWrapping = TextWrapping.Wrap,
+            Visibility = Visibility.Collapsed
+        };
+        content.Children.Add(empty);
+        Grid.SetRow(content, 1);
+        stack.Children.Add(content);
+        resize = new()
+        {
+            Width = 24,
+            Height = 24,
+            HorizontalAlignment = System.Windows.HorizontalAlignment.Right,
+            VerticalAlignment = VerticalAlignment.Bottom,
+            Cursor = System.Windows.Input.Cursors.SizeNWSE,
+            Focusable = false,
+            Visibility = Visibility.Collapsed,
+            Background = new SolidColorBrush(
+                Color.FromRgb(149, 118, 207)),
+            Template = ResizeHandleTemplate()
+        };
+        Grid.SetRow(resize, 1);
+        stack.Children.Add(resize);
+        // Frozen brushes cannot be changed later and can be reused without change tracking.
+        editBorder.Freeze();
+        editBackground.Freeze();
+        panel = new Border
+        {
+            Background = Brushes.Transparent,
+            BorderBrush = Brushes.Transparent,
+            BorderThickness = new(0),
+            CornerRadius = new(8),
+            Child = stack,
+            ClipToBounds = true
+        };
+        Content = panel;
+        move.DragDelta += (_, e) => ChangeBounds(
+            e.HorizontalChange,
+            e.VerticalChange,
+            false);
+        resize.DragDelta += (_, e) => ChangeBounds(
+            e.HorizontalChange,
+            e.VerticalChange,
+            true);
+        move.DragCompleted += (_, _) => save();
+        resize.DragCompleted += (_, _) => save();
+    }
+
+    static ControlTemplate ResizeHandleTemplate()
+    {
+        var template = new ControlTemplate(typeof(Thumb));
+        var border = new FrameworkElementFactory(typeof(Border));
+        border.SetValue(Border.BackgroundProperty, new SolidColorBrush(
+            Color.FromRgb(137, 109, 196)));
+        border.SetValue(Border.CornerRadiusProperty, new CornerRadius(
+            5,
+            0,
+            6,
+            0));
+        var text = new FrameworkElementFactory(typeof(TextBlock));
+        text.SetValue(TextBlock.TextProperty, LookupData.LootHistoryResize());
+        text.SetValue(TextBlock.ForegroundProperty, Brushes.White);
+        text.SetValue(
+            HorizontalAlignmentProperty,
+            System.Windows.HorizontalAlignment.Center);
+        text.SetValue(
+            VerticalAlignmentProperty,
+            VerticalAlignment.Center);
+        border.AppendChild(text);
+        template.VisualTree = border;
+        return template;
+    }
+
+    /// <summary>
+    /// Converts a thumb drag into fractional bounds. The delta is scaled to pixels by
+    /// ContentPixelScale, then divided by the area size.
+    /// </summary>
+    void ChangeBounds(
+        double dx,
+        double dy,
+        bool resizing)
+    {
+        // A zero-sized area would divide by zero below.
+        if (area.Width <= 0 ||
+            area.Height <= 0)
+            return;
+
+        double factor = ContentPixelScale;
+        if (resizing)
+        {
+            // The minimum is 220 scaled pixels as a fraction of the width. Example: 220 * 1.5 /
+            // 1920 = 0.171875. Math.Min caps it at 1 so the minimum never exceeds the maximum,
+            // which Math.Clamp rejects.
+            options.LootWidth = Math.Clamp(
+                options.LootWidth +
+                    (dx * factor / area.Width),
+                Math.Min(1, 220d * area.Scale / area.Width),
+                1);
+            options.LootHeight = Math.Clamp(
+                options.LootHeight +
+                    (dy * factor / area.Height),
+                Math.Min(1, 110d * area.Scale / area.Height),
+                1);
+        }
+        else
+        {
+            // Moving is not clamped here. Update clamps the pixel position.
+            options.LootX += dx * factor / area.Width;
+            options.LootY += dy * factor / area.Height;
+        }
+        options.Normalize();
+    }
+
+    /// <summary>
+    /// Rebuilds the visible list from the first twelve entries and reuses cached row views so
+    /// running animations and creation times carry over.
+    /// </summary>
+    internal void SetRows(
+        IReadOnlyList<LootHistoryEntry> values)
+    {
+        rows.Children.Clear();
+        empty.Visibility = showingEdit && values.Count == 0
+            ? Visibility.Visible
+            : Visibility.Collapsed;
+
+        var ids = new HashSet<string>();
+        int index = 0;
+        foreach (var value in values.Take(12))
+        {
+            // Without an event key, the key is built from position and text. The index grows for
+            // every entry, skipped ones included.
+            var key = value.EventKey.Length > 0
+                ? value.EventKey
+                : $"{index}{LookupData.KeySeparator()}{value.Player}{LookupData.KeySeparator()}{
+                    value.Item}{LookupData.KeySeparator()}{value.Detail}";
+            index++;
+            // An entry whose key was already shown in this pass is dropped.
+            if (!ids.Add(key))
+                continue;
+            if (!rowCache.TryGetValue(key, out var row))
+                rowCache[key] = row = new(value);
+            else
+                row.UpdateEntry(value);
+            row.UpdateAge(
+                Environment.TickCount64,
+                options,
+                showingEdit);
+            rows.Children.Add(row.Text);
+        }
+        // Trims the cache back to 64 entries and never evicts a row shown in this pass. At most
+        // twelve are shown, so enough others exist to remove.
+        if (rowCache.Count > 64)
+        {
+            foreach (var key in rowCache.Keys
+                .Where(x => !ids.Contains(x))
+                .Take(rowCache.Count - 64)
+                .ToArray())
+            {
+                rowCache.Remove(key);
+            }
+        }
+    }
+
+    internal void RefreshEntryAges(long now)
+    {
+        foreach (var row in rowCache.Values)
+            row.UpdateAge(now, options, showingEdit);
+    }
+
+    internal void Update(
+        nint game,
+        Area value,
+        double opacity,
+        bool edit)
+    {
+        area = value;
+        // The edit chrome changes only when the mode flips, not on every update.
+        if (showingEdit != edit)
+        {
+            showingEdit = edit;
+            editHeader.Visibility = resize.Visibility = edit
+                ? Visibility.Visible
+                : Visibility.Collapsed;
+            panel.BorderBrush = edit
+                ? editBorder
+                : Brushes.Transparent;
+            panel.Background = edit
+                ? editBackground
+                : Brushes.Transparent;
+            panel.BorderThickness = new(edit ? 1 : 0);
+            rows.Margin = edit
+                ? new(10, 4, 10, 9)
+                : new(0, 3, 0, 3);
+            empty.Visibility = edit && rows.Children.Count == 0
+                ? Visibility.Visible
+                : Visibility.Collapsed;
+        }
+        RefreshEntryAges(Environment.TickCount64);
+
+        // The width is at least 220 scaled pixels but never wider than the area. Example: 1920 *
+        // 0.2 = 384 against a minimum of 220 gives 384.
+        int width = Math.Min(
+            area.Width,
+            Math.Max(
+                (int)(220d * area.Scale),
+                (int)Math.Round(area.Width * options.LootWidth)));
+        int height = Math.Min(
+            area.Height,
+            Math.Max(
+                (int)(110d * area.Scale),
+                (int)Math.Round(area.Height * options.LootHeight)));
+        // Width never exceeds the area, so the upper bound is never negative and the panel stays
+        // fully inside.
+        int x = Math.Clamp(
+            (int)Math.Round(area.Width * options.LootX),
+            0,
+            area.Width - width);
+        int y = Math.Clamp(
+            (int)Math.Round(area.Height * options.LootY),
+            0,
+            area.Height - height);
+        Display(
+            game,
+            area.X + x,
+            area.Y + y,
+            width,
+            height,
+            edit ? 1 : opacity,
+            edit);
+    }
+}
