@@ -11,10 +11,10 @@ internal static class PlayerLabels
     /// </summary>
     internal static string BuildSafeLabel(int relic, bool diablo, string? diabloSmall, string? lastEpoch)
     {
-        string text = diablo ? diabloSmall ?? Localization.LookupData.CachedString37() : lastEpoch ?? Localization.LookupData.CachedString37();
+        string text = diablo ? diabloSmall ?? Resources.LookupData.CachedString37() : lastEpoch ?? Resources.LookupData.CachedString37();
         // The cap is applied before Trim, so leading spaces count toward it.
         string clean = new string(text.Where(character => !char.IsControl(character) && character is not '<' and not '>').Take(diablo ? 24 : 63).ToArray()).Trim();
-        return string.IsNullOrWhiteSpace(clean) ? $"{Localization.LookupData.CachedString283()}{relic}" : clean;
+        return string.IsNullOrWhiteSpace(clean) ? $"{Resources.LookupData.CachedString283()}{relic}" : clean;
     }
 
     internal static GlowPreset GetGlowPreset(int relic)

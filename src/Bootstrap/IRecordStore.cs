@@ -6,7 +6,7 @@ namespace Bootstrap;
 /// <summary>
 /// Lists saved records read-only; saving returns a Task for callers to await.
 /// </summary>
-interface IRecordStore
+interface IRecordStore<O>
 {
     IReadOnlyList<O> GetAll();
     Task SaveAsync(O p0);

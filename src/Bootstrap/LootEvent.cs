@@ -5,7 +5,7 @@ namespace Bootstrap;
 /// <summary>
 /// The VisibleMilliseconds default equals SmoothFade's default visibility.
 /// </summary>
-internal sealed record LootEvent(
+internal sealed record LootHistoryEntry(
     string Player,
     Color PlayerColor,
     string Item,

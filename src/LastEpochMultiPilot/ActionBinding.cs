@@ -14,7 +14,8 @@ namespace LastEpochMultiPilot
         bool shr;
         string keyboardCache;
         int keyboardCode;
-        ModifierKeys keyboardModifiers;
+        // ModifierKeys flags kept as an int, so the model loads where WPF does not run.
+        int keyboardModifiers;
 
         public string Name { get { return this.name; } set { this.name = value; } }
 

@@ -204,10 +204,10 @@ internal static class CustomerLicense
         var root = doc.RootElement;
         if (!response.IsSuccessStatusCode || root.TryGetProperty("ok", out var ok) && ok.ValueKind == JsonValueKind.False)
         {
-            var error = LicenseToken.GetString(root, "error");
+            var error = LicenseToken.GetStringProperty(root, "error");
             if (error.Length == 0)
             {
-                error = LicenseToken.GetString(root, "message");
+                error = LicenseToken.GetStringProperty(root, "message");
             }
             // Server text is shown only if it is 1 to 299 characters long; otherwise a generic
             // message is used.
@@ -215,14 +215,14 @@ internal static class CustomerLicense
         }
 
         // The token is accepted under "token", "license" or "data", checked in that order.
-        var token = LicenseToken.GetString(root, "token");
+        var token = LicenseToken.GetStringProperty(root, "token");
         if (token.Length == 0)
         {
-            token = LicenseToken.GetString(root, "license");
+            token = LicenseToken.GetStringProperty(root, "license");
         }
         if (token.Length == 0)
         {
-            token = LicenseToken.GetString(root, "data");
+            token = LicenseToken.GetStringProperty(root, "data");
         }
         var now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
         var result = LicenseToken.Verify(token, HardwareId, DateTimeOffset.UtcNow, now, now, Version);

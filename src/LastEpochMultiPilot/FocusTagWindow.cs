@@ -15,7 +15,7 @@ internal sealed class FocusTagWindow : GameHudWindow
     {
         text = new TextBlock
         {
-            FontFamily = new FontFamily(Localization.LookupData.TextEntry826()),
+            FontFamily = new FontFamily(global::Resources.LookupData.TextEntry826()),
             FontSize = 27,
             FontWeight = FontWeights.SemiBold,
             HorizontalAlignment = HorizontalAlignment.Center,
@@ -37,7 +37,7 @@ internal sealed class FocusTagWindow : GameHudWindow
 
     internal void Update(nint game, ScreenArea area, string player, Color color, double opacity)
     {
-        text.Text = player + Localization.LookupData.TextEntry827();
+        text.Text = player + global::Resources.LookupData.TextEntry827();
         // A new brush is created only when the colour actually changes.
         if (text.Foreground is not SolidColorBrush current || current.Color != color)
         {

@@ -11,7 +11,7 @@ public sealed class GameHudOptions
     public bool TargetedOnly { get => targetedOnly; set => targetedOnly = value; }
     public bool UniqueLootSounds { get; set; } = true;
     public double LootSoundVolume { get; set; } = 0.65;
-    public string[] LootLpSounds { get; set; } = Bootstrap.LootSoundCatalog.A();
+    public string[] LootLpSounds { get; set; } = Bootstrap.LootSoundCatalog.GetChoiceIds();
     public double NonLpOpacity { get; set; } = 0.55;
     public bool LootAnimations { get; set; } = true;
     private bool healthPotionPickups;
@@ -32,7 +32,7 @@ public sealed class GameHudOptions
     public void Normalize()
     {
         LootSoundVolume = Clamp(LootSoundVolume, 0, 1, 0.65);
-        LootLpSounds = Bootstrap.LootSoundCatalog.A(LootLpSounds);
+        LootLpSounds = Bootstrap.LootSoundCatalog.ResolveSelections(LootLpSounds);
         NonLpOpacity = Clamp(NonLpOpacity, 0, 1, 0.55);
         // Any value other than the two accepted ones, null included, falls back to the default.
         ExaltedTierFilter = ExaltedTierFilter == Resources.LookupData.aL() || ExaltedTierFilter == Resources.LookupData.al() ? ExaltedTierFilter : Resources.LookupData.ak();

@@ -9,6 +9,10 @@ namespace LastEpochMultiPilot;
 
 static class LicenseRequests {
 	/// <summary>
+	/// The licence service's validation endpoint, under the build's API base.
+	/// </summary>
+	internal static string ValidationUrl => CustomerBuild.ApiBaseUrl + "/license/validate";
+	/// <summary>
 	/// The key passes through NormalizeKey, so the service receives the same form however the user
 	/// typed or spaced it.
 	/// </summary>

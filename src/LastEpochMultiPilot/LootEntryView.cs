@@ -34,7 +34,7 @@ sealed class LootEntryView
         created = value.CollectedAt > 0
             ? value.CollectedAt
             : Environment.TickCount64;
-        var color = PlayerLabels.For(value.LegendaryPotential);
+        var color = PlayerLabels.GetGlowPreset(value.LegendaryPotential);
         var glowColor = value.LegendaryPotential switch
         {
             1 => Color.FromRgb(232, 170, 64),
@@ -108,7 +108,7 @@ sealed class LootEntryView
         bool edit)
     {
         long age = now - created;
-        double lifetime = PlayerLabels.Alpha(
+        double lifetime = PlayerLabels.SmoothFade(
             age,
             row.VisibleMilliseconds);
         // Edit mode keeps expired rows visible, at 0.7 opacity.
@@ -131,7 +131,7 @@ sealed class LootEntryView
             lifetime > 0 &&
             age >= 130)
         {
-            var profile = PlayerLabels.For(
+            var profile = PlayerLabels.GetGlowPreset(
                 row.LegendaryPotential);
             double cycle = (age - 130d) /
                 profile.PeriodMilliseconds;
@@ -207,7 +207,7 @@ sealed class LootEntryView
 
     void Animate(long age)
     {
-        var profile = PlayerLabels.For(row.LegendaryPotential);
+        var profile = PlayerLabels.GetGlowPreset(row.LegendaryPotential);
         // A negative begin time puts the timelines at the row's current age, so a late start stays
         // in step with the opacity dip.
         var begin = TimeSpan.FromMilliseconds(-age);

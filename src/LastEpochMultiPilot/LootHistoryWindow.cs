@@ -24,7 +24,7 @@ sealed class LootHistoryWindow : GameHudWindow
     readonly Action save;
     readonly Action finishEdit;
     readonly GameHudOptions options;
-    Area area;
+    ScreenArea area;
     bool showingEdit;
     readonly Brush editBorder =
         new SolidColorBrush(Color.FromRgb(0xa6, 0x82, 0xe3));
@@ -270,7 +270,7 @@ sealed class LootHistoryWindow : GameHudWindow
 
     internal void Update(
         nint game,
-        Area value,
+        ScreenArea value,
         double opacity,
         bool edit)
     {

@@ -125,6 +125,7 @@ public partial class MainWindow : Window
     internal TextBlock GameHudEditHint = new();
     internal CheckBox UniqueLootSoundsEnabled = new();
     internal Slider LootSoundVolumeSlider = new();
+    internal TextBlock GameHudVolumeLabel = new();
     internal Slider NonLpBrightness = new();
     internal TextBlock NonLpBrightnessText = new();
     internal CheckBox LootAnimationsEnabled = new();
@@ -179,6 +180,12 @@ public partial class MainWindow : Window
     internal TextBox SteamPathBox = new();
     internal TextBox GamePathBox = new();
     internal Button BossInspectorButton = new();
+    internal CheckBox StartWindowsEnabled = new();
+    internal CheckBox CloseBehavior = new();
+    internal CheckBox CheckUpdates = new();
+    internal CheckBox AutomaticUpdates = new();
+    internal CheckBox AccountTracking = new();
+    internal Button updateAction = new();
     internal TextBlock Activity = new();
     internal ContentControl WelcomeHost = new();
 
@@ -191,9 +198,18 @@ public partial class MainWindow : Window
     /// </summary>
     private void InitializeComponent()
     {
+        NameScope.SetNameScope(this, new NameScope());
+        RegisterName("GameHudFocusTag", FocusTagEnabled);
+        RegisterName("GameHudLootHistory", LootHistoryEnabled);
+        RegisterName("GameHudOnlyTargetedItems", LootTargetedOnlyEnabled);
+        RegisterName("GameHudLootSounds", UniqueLootSoundsEnabled);
+        RegisterName("GameHudVolume", LootSoundVolumeSlider);
+        RegisterName("GameHudVolumeLabel", GameHudVolumeLabel);
+        RegisterName("EditLootOverlay", EditLootOverlayButton);
+        RegisterName("LootOverlayEditOnly", GameHudEditHint);
         var welcomeOpenButton = new Button();
         welcomeOpenButton.Click += WelcomeOpen_Click;
-        SupportLogsButton.Click += SupportLogs_Click;
+        SupportLogsButton.Click += ShareLogs_Click;
         var killAllAndSteamButton = new Button();
         killAllAndSteamButton.Click += KillAllAndSteam_Click;
         HeaderLinks.Children.Add(welcomeOpenButton);
@@ -322,7 +338,7 @@ public partial class MainWindow : Window
         WireToggle(IndependentLoot, AutoLoot_Changed);
         AutoLootSection.Content = Stack(
             PickUpVisible, HighlightLootEnabled, LootHistoryEnabled, LootTargetedOnlyEnabled, EditLootOverlayButton,
-            GameHudEditHint, UniqueLootSoundsEnabled, LootSoundVolumeSlider, NonLpBrightness, NonLpBrightnessText,
+            GameHudEditHint, UniqueLootSoundsEnabled, LootSoundVolumeSlider, GameHudVolumeLabel, NonLpBrightness, NonLpBrightnessText,
             LootAnimationsEnabled, HealthPotionAlertsEnabled, ExaltedAlertsEnabled, ExaltedCountSelector,
             ExaltedTierSelector, soundRows, Stack(RunAllVisible, RunSelected, RunDisabled), SelectedTypesPanel,
             MaximumLootDistance, LootDistanceLabel, MinimumGold, FinishCombat, ReturnAfterLoot, IndependentLoot);
@@ -356,8 +372,16 @@ public partial class MainWindow : Window
         savePathsButton.Click += SavePaths_Click;
         var diagnosticsButton = new Button();
         diagnosticsButton.Click += Diagnostics_Click;
-        BossInspectorButton.Click += BossMonitor_Click;
-        PreferencesSection.Content = Stack(SteamPathBox, GamePathBox, savePathsButton, diagnosticsButton, BossInspectorButton);
+        BossInspectorButton.Click += OnBossMonitorClick;
+        WireToggle(StartWindowsEnabled, Settings_Changed);
+        WireToggle(CloseBehavior, Settings_Changed);
+        WireToggle(CheckUpdates, Settings_Changed);
+        WireToggle(AutomaticUpdates, Settings_Changed);
+        WireToggle(AccountTracking, Settings_Changed);
+        updateAction.Click += UpdateAction_Click;
+        PreferencesSection.Content = Stack(
+            SteamPathBox, GamePathBox, savePathsButton, diagnosticsButton, BossInspectorButton, StartWindowsEnabled,
+            CloseBehavior, CheckUpdates, AutomaticUpdates, AccountTracking, updateAction);
 
         var content = Stack(
             Row(HeaderAnimatedLogo, MainInputSummary, HeaderLinks), LicenseHeader, ActionError, SessionStatus,

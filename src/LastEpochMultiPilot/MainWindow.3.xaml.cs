@@ -70,7 +70,7 @@ namespace LastEpochMultiPilot
 
         private async void OnActivateClick(object sender, RoutedEventArgs e)
         {
-            await Guard(ShowActivationAsync);
+            await Guard(ShowActivationDialogAsync);
         }
 
         private async Task KillAllAsync()

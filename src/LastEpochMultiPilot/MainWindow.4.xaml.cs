@@ -39,14 +39,14 @@ public partial class MainWindow : Window
         // Preview mode never shows the activation dialog.
         if (preview) return;
         var email = new TextBox { MinWidth = 340, Margin = new Thickness(0, 10, 0, 12) };
-        var activate = new Button { Content = T.ActivateLicense, Style = (Style)FindResource("PrimaryButton"), Padding = new Thickness(12, 6, 12, 6), Margin = new Thickness(0, 0, 8, 0) };
-        var cancel = new Button { Content = T.Cancel, Padding = new Thickness(12, 6, 12, 6) };
-        var help = new TextBlock { Text = T.EmailActivationHelp, TextWrapping = TextWrapping.Wrap, MaxWidth = 380 };
+        var activate = new Button { Content = AppText.ActivateLicense, Style = (Style)FindResource("PrimaryButton"), Padding = new Thickness(12, 6, 12, 6), Margin = new Thickness(0, 0, 8, 0) };
+        var cancel = new Button { Content = AppText.Cancel, Padding = new Thickness(12, 6, 12, 6) };
+        var help = new TextBlock { Text = AppText.EmailActivationHelp, TextWrapping = TextWrapping.Wrap, MaxWidth = 380 };
         var buttons = new StackPanel { Orientation = Orientation.Horizontal, HorizontalAlignment = System.Windows.HorizontalAlignment.Right, Children = { activate, cancel } };
-        var content = new StackPanel { Margin = new Thickness(18), Children = { new Image { Source = new BitmapImage(new Uri(Core.CustomerBuild.StandaloneLogoUri)), Width = 250, Stretch = System.Windows.Media.Stretch.Uniform, HorizontalAlignment = System.Windows.HorizontalAlignment.Left, Margin = new Thickness(0, 0, 0, 22) }, help, email, buttons } };
+        var content = new StackPanel { Margin = new Thickness(18), Children = { new Image { Source = new BitmapImage(new Uri(CustomerBuild.StandaloneLogoUri)), Width = 250, Stretch = System.Windows.Media.Stretch.Uniform, HorizontalAlignment = System.Windows.HorizontalAlignment.Left, Margin = new Thickness(0, 0, 0, 22) }, help, email, buttons } };
         var window = new Window
         {
-            Owner = this, Title = T.GetAccess, Width = 430, SizeToContent = SizeToContent.Height, ResizeMode = ResizeMode.NoResize,
+            Owner = this, Title = AppText.GetAccess, Width = 430, SizeToContent = SizeToContent.Height, ResizeMode = ResizeMode.NoResize,
             WindowStartupLocation = WindowStartupLocation.CenterOwner, Background = Background, Content = content
         };
         var success = false;
@@ -65,7 +65,7 @@ public partial class MainWindow : Window
         RefreshLicenseUi();
         if (success)
         {
-            SetActivity(T.StatusReady);
+            SetActivity(AppText.StatusReady);
             // The session is re-initialized only after a successful activation.
             if (session is not null) await Guard(session.Initialize);
         }
@@ -98,12 +98,12 @@ public partial class MainWindow : Window
             var context = SupportLogBundle.BuildContext(Slots, AppVersion);
             // Zipping runs off the UI thread so the window stays responsive.
             await Task.Run(() => SupportLogBundle.Create(zipPath, root, files, context));
-            SetActivity(T.SupportZipCreated);
+            SetActivity(AppText.SupportZipCreated);
             // The /select switch opens the folder with the zip highlighted; the quotes keep paths
             // with spaces intact.
             Process.Start(new ProcessStartInfo("explorer.exe", $"/select,\"{zipPath}\"") { UseShellExecute = true });
         }
-        catch (Exception ex) { SetActivity(T.SupportZipFailed + ex.Message); }
+        catch (Exception ex) { SetActivity(AppText.SupportZipFailed + ex.Message); }
         finally { SupportLogsButton.IsEnabled = true; }
     }
 }
@@ -192,7 +192,7 @@ internal sealed class BossMonitorWindow : Window
         hazards.Children.Clear();
         // Lines containing the current-phase text are drawn in gold.
         foreach (var line in lines)
-            hazards.Children.Add(new TextBlock { Text = line, FontSize = 11, Foreground = line.Contains(T.CurrentPhase) ? Brushes.Gold : Brushes.LightGray, TextWrapping = TextWrapping.Wrap, Margin = new Thickness(0, 3, 0, 3) });
+            hazards.Children.Add(new TextBlock { Text = line, FontSize = 11, Foreground = line.Contains(AppText.CurrentPhase) ? Brushes.Gold : Brushes.LightGray, TextWrapping = TextWrapping.Wrap, Margin = new Thickness(0, 3, 0, 3) });
     }
 
     [DllImport("user32.dll", EntryPoint = "GetWindowLongPtrW")] private static extern nint GetStyle(nint h, int index);

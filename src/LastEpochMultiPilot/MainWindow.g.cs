@@ -14,7 +14,7 @@ namespace LastEpochMultiPilot {
             await Guard(StartBossMonitor);
         }
 
-        private async Task ChangeFocusAsync(int slotNumber) {
+        private async Task ChangeFocusCoreAsync(int slotNumber) {
             FocusContext2 context = new FocusContext2();
             context.slotNumber = slotNumber;
             context.Owner = this;

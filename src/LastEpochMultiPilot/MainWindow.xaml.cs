@@ -60,23 +60,6 @@ public partial class MainWindow
         SessionStatus.Text = message;
     }
 
-    /// <summary>
-    /// Async void handlers route their work through here so an exception ends up in the status line
-    /// and a warning box. Without this it would escape onto the dispatcher.
-    /// </summary>
-    private async Task Guard(Func<Task> action)
-    {
-        try
-        {
-            await action();
-        }
-        catch (Exception ex)
-        {
-            SetActivity(ex.Message);
-            MessageBox.Show(ex.Message, AppText.ProductName, MessageBoxButton.OK, MessageBoxImage.Warning);
-        }
-    }
-
     private async void Steam_Click(object s, RoutedEventArgs e)
     {
         await Guard(async () =>
@@ -118,7 +101,7 @@ public partial class MainWindow
                 // Owned and Pid are set only after a process handle is opened, so a failed slot
                 // never looks attached.
                 player.Owned = true;
-                player.Pid = found;
+                player.GamePid = found;
                 AttachClient(player, handle);
                 launched++;
             }
@@ -136,7 +119,7 @@ public partial class MainWindow
     {
         await Guard(async () =>
         {
-            var owned = Slots.Where(p => p.Owned && p.Pid > 0).Select(p => p.Pid).ToArray();
+            var owned = Slots.Where(p => p.Owned && p.GamePid > 0).Select(p => p.GamePid).ToArray();
             if (owned.Length == 0)
             {
                 SetActivity("No opened client to close.");
@@ -205,7 +188,7 @@ public partial class MainWindow
                 if (handle == IntPtr.Zero)
                     continue;
                 player.Owned = true;
-                player.Pid = found;
+                player.GamePid = found;
                 AttachClient(player, handle);
                 launched++;
             }
@@ -287,7 +270,7 @@ public partial class MainWindow
     private async void Settings_Changed(object sender, RoutedEventArgs e)
     {
         if (!ready) return;
-        preferences.KeepActive = KeepActiveEnabled.IsChecked == true;
+        preferences.KeepActive = KeepActive.IsChecked == true;
         preferences.StartWithWindows = StartWindowsEnabled.IsChecked == true;
         // Any state other than checked falls back to Ask.
         preferences.CloseBehavior = CloseBehavior.IsChecked == true ? CloseAction.MinimizeToTray : CloseAction.Ask;
@@ -301,7 +284,7 @@ public partial class MainWindow
         session?.SavePreferences();
         if (preferences.AccountTracking) GameLauncher.StartProfileAccountTracking(preferences.Accounts, Slots.Select(slot => (slot.Key, slot.ProfilePath)));
         else GameLauncher.StopProfileAccountTracking();
-        if (CheckUpdates.IsChecked == true) _ = CheckForUpdates(false);
+        if (CheckUpdates.IsChecked == true) _ = CheckCustomerUpdatesAsync(false);
         else if (updateCheck?.IsCompleted != false) RefreshUpdateButtons();
     }
 
@@ -309,7 +292,7 @@ public partial class MainWindow
     {
         if (!ready) return;
         var was = preferences.PhysicalController;
-        preferences.PhysicalController = PhysicalControllerEnabled.IsChecked == true;
+        preferences.PhysicalController = MainPhysical.IsChecked == true;
         preferences.Slots[0].Controller = preferences.PhysicalController
             ? ControllerKind.Physical
             : ControllerKind.HardwareHint;
@@ -328,7 +311,7 @@ public partial class MainWindow
         session?.SavePreferences();
     }
 
-    private async Task PrepareAccess()
+    private async Task PrepareStartAccess()
     {
         // An older Windows build only triggers a warning and setup continues. The window closes
         // only if elevation cannot be ensured.
@@ -345,7 +328,7 @@ public partial class MainWindow
         {
             if (!ready)
                 return;
-            if (MirrorClients.IsChecked == true)
+            if (MirrorEnabled.IsChecked == true)
             {
                 preferences.MirrorPreference = MirrorMode.All;
                 preferences.MirrorClients = true;
@@ -600,7 +583,7 @@ public partial class MainWindow
     private string HudPlayerName(int number)
     {
         var own = Slots.FirstOrDefault(slot => slot.Number == number)?.Channel?.Privacy.OwnName;
-        return PlayerLabels.PlayerName(
+        return PlayerLabels.BuildSafeLabel(
             number,
             preferences.PrivacyMode,
             preferences.Nameplates.Aliases?.ElementAtOrDefault(number - 1),

@@ -102,6 +102,16 @@ public sealed class ClientSlot : Observable
     public float WorldX { get; set; }
     public float WorldZ { get; set; }
     public ulong Zone { get; set; }
+    /// <summary>
+    /// Set once this program has opened a handle to the slot's game process.
+    /// </summary>
+    public bool Owned { get; set; }
+    /// <summary>
+    /// The game process is alive; the creation time guards against a reused process id.
+    /// </summary>
+    public bool Running => GamePid > 0 && Bootstrap.NativeWindows.IsProcessAlive(GamePid, GameCreated);
+    public string ProfilePath { get; set; } = string.Empty;
+    public ClientState State { get; } = new();
 }
 
 public sealed class Preferences
@@ -230,4 +240,20 @@ public sealed class Preferences
     public bool PhysicalController { get; set; }
     public int ControllerIndex { get; set; }
     public bool AutoTransitions { get; set; } = true;
+    /// <summary>
+    /// Steam account name per slot Key.
+    /// </summary>
+    public Dictionary<string, string> Accounts { get; set; } = new();
+    public bool StartWithWindows { get; set; }
+    public CloseAction CloseBehavior { get; set; }
+    public bool CheckUpdatesAtLaunch { get; set; } = true;
+    public bool AutomaticUpdates { get; set; }
+    public bool AccountTracking { get; set; }
+    /// <summary>
+    /// One entry per slot, slot 1 first.
+    /// </summary>
+    public List<SlotPreferences> Slots { get; set; } = new() { new(), new(), new(), new() };
+    public MirrorMode MirrorPreference { get; set; }
+    public bool MirrorClients { get; set; }
+    public bool AutomaticLoot { get; set; }
 }

@@ -27,8 +27,8 @@ internal class LookupData
   /// <summary>
   /// Slot i holds the decoded text of entry i, and null means not yet decoded. Every accessor tests
   /// its slot with ?? and calls LoadString only when the slot is null. The array must be assigned
-  /// elsewhere before the first accessor runs. It needs at least 353 slots, because the highest
-  /// index used is 352. A null array throws NullReferenceException, and a shorter one throws
+  /// elsewhere before the first accessor runs. It needs at least 523 slots, because the highest
+  /// index used is 522. A null array throws NullReferenceException, and a shorter one throws
   /// IndexOutOfRangeException. Slots must start out null, as they do in a freshly allocated array.
   /// A string placed in a slot ahead of time is returned as it is, and the bytes for that entry are
   /// never read. Two threads asking for the same entry for the first time can both decode it and
@@ -799,4 +799,344 @@ internal class LookupData
   /// appended to the end of the buffer.
   /// </summary>
   public static string CachedString352() => LookupData.CachedStrings[352] ?? LookupData.LoadString(352, 9613, 4);
+
+  public static string cJ() => LookupData.CachedStrings[353];
+
+  public static string cj() => LookupData.CachedStrings[354];
+
+  public static string hP() => LookupData.CachedStrings[355];
+
+  public static string Cc() => LookupData.CachedStrings[356];
+
+  public static string Es() => LookupData.CachedStrings[357];
+
+  public static string hp() => LookupData.CachedStrings[358];
+
+  public static string hQ() => LookupData.CachedStrings[359];
+
+  public static string hq() => LookupData.CachedStrings[360];
+
+  public static string hR() => LookupData.CachedStrings[361];
+
+  public static string hr() => LookupData.CachedStrings[362];
+
+  public static string hS() => LookupData.CachedStrings[363];
+
+  public static string hs() => LookupData.CachedStrings[364];
+
+  public static string hT() => LookupData.CachedStrings[365];
+
+  public static string E() => LookupData.CachedStrings[366];
+
+  public static string cK() => LookupData.CachedStrings[367];
+
+  public static string ck() => LookupData.CachedStrings[368];
+
+  public static string cL() => LookupData.CachedStrings[369];
+
+  public static string GetString391() => LookupData.CachedStrings[370];
+
+  public static string GetString392() => LookupData.CachedStrings[371];
+
+  public static string GetString393() => LookupData.CachedStrings[372];
+
+  public static string GetString394() => LookupData.CachedStrings[373];
+
+  public static string GetString395() => LookupData.CachedStrings[374];
+
+  public static string GetString396() => LookupData.CachedStrings[375];
+
+  public static string GetString397() => LookupData.CachedStrings[376];
+
+  public static string GetString398() => LookupData.CachedStrings[377];
+
+  public static string GetString399() => LookupData.CachedStrings[378];
+
+  public static string GetString400() => LookupData.CachedStrings[379];
+
+  public static string GetString401() => LookupData.CachedStrings[380];
+
+  public static string GetString402() => LookupData.CachedStrings[381];
+
+  public static string GetString403() => LookupData.CachedStrings[382];
+
+  public static string GetString404() => LookupData.CachedStrings[383];
+
+  public static string GetString405() => LookupData.CachedStrings[384];
+
+  public static string GetString406() => LookupData.CachedStrings[385];
+
+  public static string GetString407() => LookupData.CachedStrings[386];
+
+  public static string GetString408() => LookupData.CachedStrings[387];
+
+  public static string GetString409() => LookupData.CachedStrings[388];
+
+  public static string GetString410() => LookupData.CachedStrings[389];
+
+  public static string TextEntry847() => LookupData.CachedStrings[390];
+
+  public static string Gi() => LookupData.CachedStrings[391];
+
+  public static string GJ() => LookupData.CachedStrings[392];
+
+  public static string Gj() => LookupData.CachedStrings[393];
+
+  public static string GK() => LookupData.CachedStrings[394];
+
+  public static string Gk() => LookupData.CachedStrings[395];
+
+  public static string GL() => LookupData.CachedStrings[396];
+
+  public static string Gl() => LookupData.CachedStrings[397];
+
+  public static string GM() => LookupData.CachedStrings[398];
+
+  public static string Gm() => LookupData.CachedStrings[399];
+
+  public static string GN() => LookupData.CachedStrings[400];
+
+  public static string Gn() => LookupData.CachedStrings[401];
+
+  public static string FX() => LookupData.CachedStrings[402];
+
+  public static string GO() => LookupData.CachedStrings[403];
+
+  public static string Go() => LookupData.CachedStrings[404];
+
+  public static string GP() => LookupData.CachedStrings[405];
+
+  public static string Bd() => LookupData.CachedStrings[406];
+
+  public static string Gp() => LookupData.CachedStrings[407];
+
+  public static string GQ() => LookupData.CachedStrings[408];
+
+  public static string BE() => LookupData.CachedStrings[409];
+
+  public static string ca() => LookupData.CachedStrings[410];
+
+  public static string Gq() => LookupData.CachedStrings[411];
+
+  public static string GR() => LookupData.CachedStrings[412];
+
+  public static string Gr() => LookupData.CachedStrings[413];
+
+  public static string GS() => LookupData.CachedStrings[414];
+
+  public static string s() => LookupData.CachedStrings[415];
+
+  public static string D() => LookupData.CachedStrings[416];
+
+  public static string d() => LookupData.CachedStrings[417];
+
+  public static string e() => LookupData.CachedStrings[418];
+
+  public static string F() => LookupData.CachedStrings[419];
+
+  public static string Ha() => LookupData.CachedStrings[420];
+
+  public static string f() => LookupData.CachedStrings[421];
+
+  public static string Hb() => LookupData.CachedStrings[422];
+
+  public static string G() => LookupData.CachedStrings[423];
+
+  public static string g() => LookupData.CachedStrings[424];
+
+  public static string H() => LookupData.CachedStrings[425];
+
+  public static string h() => LookupData.CachedStrings[426];
+
+  public static string I() => LookupData.CachedStrings[427];
+
+  public static string HB() => LookupData.CachedStrings[428];
+
+  public static string TextEntry826() => LookupData.CachedStrings[429];
+
+  public static string TextEntry827() => LookupData.CachedStrings[430];
+
+  public static string ak() => LookupData.CachedStrings[431];
+
+  public static string aL() => LookupData.CachedStrings[432];
+
+  public static string al() => LookupData.CachedStrings[433];
+
+  public static string TextEntry799() => LookupData.CachedStrings[434];
+
+  public static string TextEntry848() => LookupData.CachedStrings[435];
+
+  public static string GetString420() => LookupData.CachedStrings[436];
+
+  public static string TextEntry851() => LookupData.CachedStrings[437];
+
+  public static string TextEntry852() => LookupData.CachedStrings[438];
+
+  public static string TextEntry853() => LookupData.CachedStrings[439];
+
+  public static string TextEntry854() => LookupData.CachedStrings[440];
+
+  public static string TextEntry855() => LookupData.CachedStrings[441];
+
+  public static string GetString419() => LookupData.CachedStrings[442];
+
+  public static string GetString418() => LookupData.CachedStrings[443];
+
+  public static string GetString442() => LookupData.CachedStrings[444];
+
+  public static string TextEntry856() => LookupData.CachedStrings[445];
+
+  public static string TextEntry858() => LookupData.CachedStrings[446];
+
+  public static string TextEntry859() => LookupData.CachedStrings[447];
+
+  public static string TextEntry860() => LookupData.CachedStrings[448];
+
+  public static string TextEntry861() => LookupData.CachedStrings[449];
+
+  public static string TextEntry862() => LookupData.CachedStrings[450];
+
+  public static string TextEntry863() => LookupData.CachedStrings[451];
+
+  public static string TextEntry864() => LookupData.CachedStrings[452];
+
+  public static string TextEntry865() => LookupData.CachedStrings[453];
+
+  public static string TextEntry866() => LookupData.CachedStrings[454];
+
+  public static string TextEntry857() => LookupData.CachedStrings[455];
+
+  public static string TextEntry867() => LookupData.CachedStrings[456];
+
+  public static string TextEntry868() => LookupData.CachedStrings[457];
+
+  public static string TextEntry869() => LookupData.CachedStrings[458];
+
+  public static string TextEntry870() => LookupData.CachedStrings[459];
+
+  public static string TextEntry871() => LookupData.CachedStrings[460];
+
+  public static string TextEntry872() => LookupData.CachedStrings[461];
+
+  public static string TextEntry873() => LookupData.CachedStrings[462];
+
+  public static string TextEntry874() => LookupData.CachedStrings[463];
+
+  public static string TextEntry875() => LookupData.CachedStrings[464];
+
+  public static string TextEntry876() => LookupData.CachedStrings[465];
+
+  public static string LootHistoryFont() => LookupData.CachedStrings[466];
+
+  public static string HistorySeparator() => LookupData.CachedStrings[467];
+
+  public static string HistoryMove() => LookupData.CachedStrings[468];
+
+  public static string FinishEditText() => LookupData.CachedStrings[469];
+
+  public static string HistoryEmpty() => LookupData.CachedStrings[470];
+
+  public static string LootHistoryResize() => LookupData.CachedStrings[471];
+
+  public static string KeySeparator() => LookupData.CachedStrings[472];
+
+  public static string Hf() => LookupData.CachedStrings[473];
+
+  public static string HG() => LookupData.CachedStrings[474];
+
+  public static string Hg() => LookupData.CachedStrings[475];
+
+  public static string Cz() => LookupData.CachedStrings[476];
+
+  public static string HH() => LookupData.CachedStrings[477];
+
+  public static string cl() => LookupData.CachedStrings[478];
+
+  public static string Hl() => LookupData.CachedStrings[479];
+
+  public static string HM() => LookupData.CachedStrings[480];
+
+  public static string ea() => LookupData.CachedStrings[481];
+
+  public static string Hm() => LookupData.CachedStrings[482];
+
+  public static string Cp() => LookupData.CachedStrings[483];
+
+  public static string HN() => LookupData.CachedStrings[484];
+
+  public static string Hn() => LookupData.CachedStrings[485];
+
+  public static string u() => LookupData.CachedStrings[486];
+
+  public static string Z() => LookupData.CachedStrings[487];
+
+  public static string HO() => LookupData.CachedStrings[488];
+
+  public static string Ho() => LookupData.CachedStrings[489];
+
+  public static string BH() => LookupData.CachedStrings[490];
+
+  public static string iB() => LookupData.CachedStrings[491];
+
+  public static string BN() => LookupData.CachedStrings[492];
+
+  public static string BF() => LookupData.CachedStrings[493];
+
+  public static string eu() => LookupData.CachedStrings[494];
+
+  public static string iC() => LookupData.CachedStrings[495];
+
+  public static string ic() => LookupData.CachedStrings[496];
+
+  public static string iD() => LookupData.CachedStrings[497];
+
+  public static string id() => LookupData.CachedStrings[498];
+
+  public static string ie() => LookupData.CachedStrings[499];
+
+  public static string iE() => LookupData.CachedStrings[500];
+
+  public static string eQ() => LookupData.CachedStrings[501];
+
+  public static string iF() => LookupData.CachedStrings[502];
+
+  public static string ib() => LookupData.CachedStrings[503];
+
+  public static string @if() => LookupData.CachedStrings[504];
+
+  public static string iG() => LookupData.CachedStrings[505];
+
+  public static string ig() => LookupData.CachedStrings[506];
+
+  public static string iH() => LookupData.CachedStrings[507];
+
+  public static string ih() => LookupData.CachedStrings[508];
+
+  public static string iI() => LookupData.CachedStrings[509];
+
+  public static string ii() => LookupData.CachedStrings[510];
+
+  public static string iJ() => LookupData.CachedStrings[511];
+
+  public static string ij() => LookupData.CachedStrings[512];
+
+  public static string iK() => LookupData.CachedStrings[513];
+
+  public static string ik() => LookupData.CachedStrings[514];
+
+  public static string iL() => LookupData.CachedStrings[515];
+
+  public static string ei() => LookupData.CachedStrings[516];
+
+  public static string @as() => LookupData.CachedStrings[517];
+
+  public static string aS() => LookupData.CachedStrings[518];
+
+  public static string bw() => LookupData.CachedStrings[519];
+
+  public static string dz() => LookupData.CachedStrings[520];
+
+  public static string EA() => LookupData.CachedStrings[521];
+
+  public static string Ea() => LookupData.CachedStrings[522];
 }

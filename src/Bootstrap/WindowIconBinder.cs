@@ -1,0 +1,56 @@
+using System.Runtime.InteropServices;
+using System.Windows;
+using System.Windows.Interop;
+using System.Windows.Media;
+using System.Windows.Media.Imaging;
+
+namespace Bootstrap;
+
+/// <summary>
+/// Gives every window of the program the icon embedded in its own executable.
+/// </summary>
+public static class WindowIconBinder
+{
+    private static ImageSource? icon;
+    private static bool registered;
+
+    public static void RegisterIcon()
+    {
+        if (registered)
+            return;
+        registered = true;
+        EventManager.RegisterClassHandler(typeof(Window), FrameworkElement.LoadedEvent, new RoutedEventHandler(OnLoaded));
+    }
+
+    private static void OnLoaded(object sender, RoutedEventArgs e)
+    {
+        // A window that chose its own icon keeps it.
+        if (sender is Window { Icon: null } window && (icon ??= LoadIcon()) is not null)
+            window.Icon = icon;
+    }
+
+    private static ImageSource? LoadIcon()
+    {
+        // ExtractIcon returns 0 when the file has no icon and 1 when it is not an executable.
+        nint handle = ExtractIcon(nint.Zero, Environment.ProcessPath ?? string.Empty, 0);
+        if (handle <= 1)
+            return null;
+        try
+        {
+            BitmapSource image = Imaging.CreateBitmapSourceFromHIcon(handle, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+            image.Freeze();
+            return image;
+        }
+        finally
+        {
+            DestroyIcon(handle);
+        }
+    }
+
+    [DllImport("shell32.dll", CharSet = CharSet.Unicode)]
+    private static extern nint ExtractIcon(nint hInst, string exeFileName, uint iconIndex);
+
+    [DllImport("user32.dll")]
+    [return: MarshalAs(UnmanagedType.Bool)]
+    private static extern bool DestroyIcon(nint hIcon);
+}

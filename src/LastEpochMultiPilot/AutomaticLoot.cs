@@ -1,0 +1,22 @@
+namespace LastEpochMultiPilot;
+
+/// <summary>
+/// Automatic loot across the clients. It backs off before a relative focus move and resumes in
+/// that move's direction.
+/// </summary>
+public sealed class AutomaticLoot
+{
+    private readonly Func<IReadOnlyList<ClientSlot>> slots;
+
+    public AutomaticLoot(Func<IReadOnlyList<ClientSlot>> slots)
+    {
+        this.slots = slots;
+    }
+
+    public void Retreat() => throw new NotImplementedException();
+
+    /// <summary>
+    /// Direction is 1 for the next slot and -1 for the previous one.
+    /// </summary>
+    public void Resume(int direction) => throw new NotImplementedException();
+}

@@ -1,0 +1,51 @@
+using Velopack;
+
+namespace LastEpochMultiPilot;
+
+/// <summary>
+/// Velopack updates from CustomerBuild.UpdatesUrl. A() checks and downloads; the downloaded
+/// release is applied by zy() when the panel closes.
+/// </summary>
+internal sealed class CustomerUpdates
+{
+    private readonly UpdateManager manager = new(CustomerBuild.UpdatesUrl);
+    private VelopackAsset? pending;
+
+    public bool Ready => pending is not null;
+
+    public string Message { get; private set; } = "";
+
+    public async Task A()
+    {
+        // A copy that was not installed by Velopack (for example a build run from source) cannot
+        // update itself.
+        if (!manager.IsInstalled)
+        {
+            Message = "Updates are available only in the installed app.";
+            return;
+        }
+
+        var update = await manager.CheckForUpdatesAsync();
+        if (update is null)
+        {
+            Message = "This is the latest version.";
+            return;
+        }
+
+        await manager.DownloadUpdatesAsync(update);
+        pending = update.TargetFullRelease;
+        Message = $"Version {pending.Version} is ready and installs when the app closes.";
+    }
+
+    /// <summary>
+    /// Starts Velopack's updater, which waits for this process to exit, applies the release and
+    /// starts the panel again.
+    /// </summary>
+    public void zy()
+    {
+        if (pending is not null)
+        {
+            manager.WaitExitThenApplyUpdates(pending, silent: false, restart: true);
+        }
+    }
+}

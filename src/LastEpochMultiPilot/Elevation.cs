@@ -1,0 +1,38 @@
+using System.ComponentModel;
+using System.Diagnostics;
+using System.Security.Principal;
+
+namespace LastEpochMultiPilot;
+
+internal static class Elevation
+{
+    /// <summary>
+    /// True when this process already runs as administrator. Otherwise Windows asks to start an
+    /// elevated copy (runas), and the result is false either way: on refusal nothing runs, and on
+    /// consent the elevated copy takes over, so the caller closes this one.
+    /// </summary>
+    public static Task<bool> EnsureEditor()
+    {
+        using (var identity = WindowsIdentity.GetCurrent())
+        {
+            if (new WindowsPrincipal(identity).IsInRole(WindowsBuiltInRole.Administrator))
+            {
+                return Task.FromResult(true);
+            }
+        }
+
+        if (Environment.ProcessPath is { } path)
+        {
+            try
+            {
+                Process.Start(new ProcessStartInfo(path) { UseShellExecute = true, Verb = "runas" })?.Dispose();
+            }
+            catch (Win32Exception)
+            {
+                // The user declined the elevation prompt.
+            }
+        }
+
+        return Task.FromResult(false);
+    }
+}

@@ -1,0 +1,98 @@
+using System.Runtime.InteropServices;
+using System.Windows;
+using System.Windows.Interop;
+using System.Windows.Media;
+
+namespace LastEpochMultiPilot;
+
+// Keeps HUD windows out of the game's way: never activated, out of Alt+Tab, click-through unless
+// editing, left out of screen capture, and drawn at the DPI of the monitor they sit on.
+internal static class GameTap
+{
+    private const int GWL_EXSTYLE = -20;
+    private const long WS_EX_TRANSPARENT = 0x20;
+    private const long WS_EX_TOOLWINDOW = 0x80;
+    private const long WS_EX_LAYERED = 0x80000;
+    private const long WS_EX_NOACTIVATE = 0x08000000;
+    private const int WM_MOUSEACTIVATE = 0x0021;
+    private const int MA_NOACTIVATE = 3;
+    private const uint WDA_EXCLUDEFROMCAPTURE = 0x11;
+
+    /// <summary>
+    /// Showing a window can reset its extended styles, so they are checked on every call and
+    /// written only when they differ.
+    /// </summary>
+    internal static void Protect(nint hwnd, bool interactive)
+    {
+        if (hwnd == IntPtr.Zero)
+        {
+            return;
+        }
+        long current = GetWindowLongPtrW(hwnd, GWL_EXSTYLE).ToInt64();
+        long style = current | WS_EX_NOACTIVATE | WS_EX_TOOLWINDOW;
+        style = interactive ? style & ~WS_EX_TRANSPARENT : style | WS_EX_TRANSPARENT | WS_EX_LAYERED;
+        if (style != current)
+        {
+            SetWindowLongPtrW(hwnd, GWL_EXSTYLE, new IntPtr(style));
+        }
+        if (GetWindowDisplayAffinity(hwnd, out uint affinity) && affinity != WDA_EXCLUDEFROMCAPTURE)
+        {
+            SetWindowDisplayAffinity(hwnd, WDA_EXCLUDEFROMCAPTURE);
+        }
+    }
+
+    /// <summary>
+    /// WPF draws at the DPI its root reports. When that differs from the window's own DPI, the
+    /// content is scaled by the difference so it keeps its size on the game's monitor.
+    /// </summary>
+    internal static void ApplyDpi(HwndSource source, FrameworkElement? root, double scaleX, double scaleY)
+    {
+        if (root is null || source.CompositionTarget is null || scaleX <= 0 || scaleY <= 0)
+        {
+            return;
+        }
+        Matrix device = source.CompositionTarget.TransformToDevice;
+        Scale(root, scaleX / device.M11, scaleY / device.M22);
+    }
+
+    /// <summary>
+    /// After a DPI change WPF itself renders at the new DPI, so no correction remains.
+    /// </summary>
+    internal static void ApplyDpi(HwndSource source, HwndDpiChangedEventArgs e, FrameworkElement? root)
+    {
+        if (root is not null)
+        {
+            Scale(root, 1, 1);
+        }
+    }
+
+    /// <summary>
+    /// Answers WM_MOUSEACTIVATE with MA_NOACTIVATE, so a click on the HUD never takes focus from
+    /// the game. Other messages are left unhandled.
+    /// </summary>
+    internal static nint DrmMessage(int msg, nint lParam, ref bool handled)
+    {
+        if (msg != WM_MOUSEACTIVATE)
+        {
+            return IntPtr.Zero;
+        }
+        handled = true;
+        return new IntPtr(MA_NOACTIVATE);
+    }
+
+    private static void Scale(FrameworkElement root, double x, double y)
+    {
+        bool identity = Math.Abs(x - 1) < 0.001 && Math.Abs(y - 1) < 0.001;
+        if (root.LayoutTransform is ScaleTransform current && current.ScaleX == x && current.ScaleY == y
+            || identity && root.LayoutTransform.Value.IsIdentity)
+        {
+            return;
+        }
+        root.LayoutTransform = identity ? Transform.Identity : new ScaleTransform(x, y);
+    }
+
+    [DllImport("user32.dll")] private static extern nint GetWindowLongPtrW(nint window, int index);
+    [DllImport("user32.dll")] private static extern nint SetWindowLongPtrW(nint window, int index, nint value);
+    [DllImport("user32.dll")] private static extern bool GetWindowDisplayAffinity(nint window, out uint affinity);
+    [DllImport("user32.dll")] private static extern bool SetWindowDisplayAffinity(nint window, uint affinity);
+}

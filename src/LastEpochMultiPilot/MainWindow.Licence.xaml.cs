@@ -1,0 +1,64 @@
+using System;
+using System.Threading.Tasks;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Threading;
+
+namespace LastEpochMultiPilot;
+
+public partial class MainWindow : Window
+{
+    private DispatcherTimer? customerTimer;
+    private DateTimeOffset nextOnlineCheck;
+    private DateTimeOffset nextUpdateCheck;
+    private bool customerRefreshBusy;
+    /// <summary>
+    /// The update check the update button started; the buttons stay disabled until it completes.
+    /// </summary>
+    private Task? updateCheck;
+
+    /// <summary>
+    /// Shows the licence state in the header. The activate button is offered only while the
+    /// licence does not allow the program to drive the clients.
+    /// </summary>
+    private void RefreshLicenseUi()
+    {
+        var state = CustomerLicense.State;
+        LicenseHeader.Children.Clear();
+        LicenseHeader.Children.Add(new TextBlock { Text = state.Message, Margin = new Thickness(0, 0, 12, 0) });
+        if (state.Valid && state.ValidUntil is { } validUntil)
+            LicenseHeader.Children.Add(new TextBlock { Text = $"{validUntil.ToLocalTime():d}", Margin = new Thickness(0, 0, 12, 0) });
+        if (!CustomerLicense.AllowsRuntime)
+        {
+            var activate = new Button();
+            activate.Click += OnActivateClick;
+            LicenseHeader.Children.Add(activate);
+        }
+        RefreshUpdateButtons();
+    }
+
+    /// <summary>
+    /// Runs the activation off the UI thread and waits for it, so its continuations never need the
+    /// blocked dispatcher. A refused key throws with the server's message.
+    /// </summary>
+    private void ActivateLicense(string key)
+    {
+        var result = Task.Run(() => CustomerLicense.ActivateAsync(key.Trim())).GetAwaiter().GetResult();
+        if (!result.Valid)
+            throw new InvalidOperationException(result.Message);
+    }
+
+    /// <summary>
+    /// The update button is shown in customer builds and stays disabled while a check is running.
+    /// </summary>
+    private void RefreshUpdateButtons()
+    {
+        updateAction.Visibility = CustomerBuild.IsCustomer ? Visibility.Visible : Visibility.Collapsed;
+        updateAction.IsEnabled = updateCheck?.IsCompleted != false;
+    }
+
+    private void UpdateAction_Click(object sender, RoutedEventArgs e)
+    {
+        updateCheck = CheckCustomerUpdatesAsync(true);
+    }
+}

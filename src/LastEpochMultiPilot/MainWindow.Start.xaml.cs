@@ -1,0 +1,179 @@
+using System;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Interop;
+using Bootstrap;
+using LastEpochMultiPilot.Core;
+using Slider = System.Windows.Controls.Slider;
+
+namespace LastEpochMultiPilot;
+
+public partial class MainWindow : Window
+{
+    private SessionHost? session;
+    private Preferences preferences;
+    internal ObservableCollection<ClientSlot> Slots { get; } = new();
+    /// <summary>
+    /// False while controls are filled from preferences, so the change handlers do not save.
+    /// </summary>
+    private bool ready;
+    /// <summary>
+    /// A hidden preview panel: no hotkeys, no input hook, no licence services.
+    /// </summary>
+    private bool preview;
+    private nint handle;
+    private readonly CustomerUpdates customerUpdates = new();
+    private readonly LootNotificationAudio lootNotificationAudio = new();
+    private readonly AutomaticLoot automaticLoot;
+    private readonly FocusCycling focusCycling;
+
+    /// <summary>
+    /// diagnostics opens the section that holds the diagnostics and boss inspector buttons;
+    /// a standby slot (any value but 0) starts the panel minimized.
+    /// </summary>
+    public MainWindow(bool hiddenPanel, bool diagnostics, int standbySlot)
+    {
+        InitializeComponent();
+        preview = hiddenPanel;
+        preferences = SessionHost.LoadPreferences(SessionHost.DefaultDataRoot);
+        session = new SessionHost(preferences, SessionHost.DefaultDataRoot);
+        focusCycling = new(() => preferences);
+        automaticLoot = new(() => Slots);
+        SyncSlots();
+        ClientCards.ItemsSource = Slots;
+        FillControls();
+        InitializeNameplates();
+        InitializeGameHud();
+        InitializeFocusUi();
+        InitializeAssist();
+        PreferencesSection.IsExpanded = diagnostics;
+        if (standbySlot != 0)
+            WindowState = WindowState.Minimized;
+        // The hotkeys and the message hook need the window handle, which exists from
+        // SourceInitialized on.
+        SourceInitialized += async (_, _) =>
+        {
+            handle = new WindowInteropHelper(this).Handle;
+            HwndSource.FromHwnd(handle).AddHook(Message);
+            RegisterKeys();
+            StartFocusInput();
+            _ = StartCustomerServicesAsync();
+            if (preview) return;
+            await Guard(PrepareStartAccess);
+            if (session is not null) await Guard(session.Initialize);
+        };
+        Closed += OnClosedStopMonitor;
+        Closed += (_, _) =>
+        {
+            customerTimer?.Stop();
+            CloseGameHud();
+            focusCycleInput?.Dispose();
+            ShutdownChannels();
+            session?.SavePreferences();
+        };
+        ready = true;
+    }
+
+    /// <summary>
+    /// Sets the ranges the stored values need first, because a Slider clamps its Value to them.
+    /// </summary>
+    private void FillControls()
+    {
+        ClientCountSelector.ItemsSource = new[] { 1, 2, 3, 4 };
+        ClientCountSelector.SelectedItem = preferences.ClientCount;
+        MainPhysical.IsChecked = preferences.PhysicalController;
+        PrivacyEnabled.IsChecked = preferences.PrivacyMode;
+        NameplateFont.ItemsSource = NameplateFonts;
+        NameplateFont.DisplayMemberPath = nameof(NameplateOptions.FontOption.Label);
+        NameplateFont.SelectedValuePath = nameof(NameplateOptions.FontOption.Key);
+        SharedNameplateColor.ItemsSource = NameplateColors;
+        foreach (var colorSelector in new[] { P1NameColor, P2NameColor, P3NameColor, P4NameColor })
+            colorSelector.ItemsSource = NameplateColors;
+        SetRange(NameplateSize, 50, 200);
+        SetRange(DistanceSlider, 1, 10);
+        DistanceSlider.Value = preferences.FollowDistance;
+        AutoTransitions.IsChecked = preferences.AutoTransitions;
+        CatchUpMobilityEnabled.IsChecked = preferences.CatchUpMobility;
+        SetRange(CatchUpDistanceSlider, 5, 60);
+        CatchUpDistanceSlider.Value = preferences.CatchUpDistance;
+        StatusLinesEnabled.IsChecked = preferences.StatusLines;
+        LineStyleRows.ItemsSource = preferences.LineStyles;
+        AutoRespawnEnabled.IsChecked = preferences.AutoRespawn;
+        WarpAfterRespawnEnabled.IsChecked = preferences.WarpAfterRespawn;
+        SetRange(LootSoundVolumeSlider, 0, 1);
+        MirrorEnabled.IsChecked = preferences.MirrorClients;
+        FocusEnabled.IsChecked = preferences.SmartFocus;
+        ControllerFocusEnabled.IsChecked = preferences.ControllerSmartFocus;
+        KeepActive.IsChecked = preferences.KeepActive;
+        DeathFocusEnabled.IsChecked = preferences.FocusAliveOnDeath;
+        HoverFocus.IsChecked = preferences.HoverFocus;
+        SetRange(FpsSlider, 15, 240);
+        FpsSlider.Value = preferences.TargetFps;
+        SteamPathBox.Text = preferences.SteamPath;
+        GamePathBox.Text = preferences.GamePath;
+        StartWindowsEnabled.IsChecked = preferences.StartWithWindows;
+        CloseBehavior.IsChecked = preferences.CloseBehavior == CloseAction.MinimizeToTray;
+        CheckUpdates.IsChecked = preferences.CheckUpdatesAtLaunch;
+        AutomaticUpdates.IsChecked = preferences.AutomaticUpdates;
+        AccountTracking.IsChecked = preferences.AccountTracking;
+    }
+
+    private static void SetRange(Slider slider, double minimum, double maximum)
+    {
+        slider.Minimum = minimum;
+        slider.Maximum = maximum;
+    }
+
+    /// <summary>
+    /// Adds or removes slots at the end, so the running slots below the new count keep their
+    /// state and ClientCards keeps the same collection.
+    /// </summary>
+    private void SyncSlots()
+    {
+        while (Slots.Count < preferences.ClientCount)
+            Slots.Add(new ClientSlot(Slots.Count + 1));
+        while (Slots.Count > preferences.ClientCount)
+            Slots.RemoveAt(Slots.Count - 1);
+    }
+
+    private void ClientCount_Changed(object sender, SelectionChangedEventArgs e)
+    {
+        if (!ready || ClientCountSelector.SelectedItem is not int count) return;
+        preferences.ClientCount = count;
+        SyncSlots();
+        RefreshCombatCharacters();
+        session?.SavePreferences();
+    }
+
+    private void WelcomeOpen_Click(object sender, RoutedEventArgs e)
+    {
+        new GettingStartedWindow { Owner = this, WindowStartupLocation = WindowStartupLocation.CenterOwner }.Show();
+    }
+
+    /// <summary>
+    /// The assist preview shows combat, interactions and flasks for the second character, the
+    /// first one that combat applies to by default.
+    /// </summary>
+    internal void ConfigureAssistPreview()
+    {
+        Width = 780;
+        Height = 1100;
+        SetupSection.IsExpanded = false;
+        CombatSection.IsExpanded = true;
+        InteractionsSection.IsExpanded = true;
+        FlaskSection.IsExpanded = true;
+        if (CombatCharacter.Items.Count > 1)
+            CombatCharacter.SelectedIndex = 1;
+    }
+
+    internal void ConfigureAutoLootPreview()
+    {
+        Width = 780;
+        Height = 1100;
+        SetupSection.IsExpanded = false;
+        AutoLootSection.IsExpanded = true;
+        TargetedUniquesSection.IsExpanded = true;
+    }
+}
