@@ -1,7 +1,14 @@
+using System.IO.MemoryMappedFiles;
+
 namespace Bootstrap;
 
 public sealed partial class SharedMemoryBridge {
 	readonly LayoutEditor layoutEditor;
+	/// <summary>
+	/// The two views, for the channel's parts that each own a region of them.
+	/// </summary>
+	internal MemoryMappedViewAccessor SharedView => sharedView;
+	internal MemoryMappedViewAccessor AckView => ackView;
 }
 
 /// <summary>

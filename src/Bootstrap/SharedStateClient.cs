@@ -5,8 +5,14 @@ namespace Bootstrap;
 /// <summary>
 /// One game client's shared-state channel, addressed by its slot number and game process.
 /// </summary>
-public sealed class SharedStateClient : IDisposable
+public sealed partial class SharedStateClient : IDisposable
 {
+    /// <summary>
+    /// The memory both sides read; partial halves of this class write and read their own regions
+    /// of its views.
+    /// </summary>
+    readonly SharedMemoryBridge bridge = null!;
+
     public SharedStateClient(int slotNumber, int gamePid)
     {
         throw new NotImplementedException();
@@ -14,7 +20,7 @@ public sealed class SharedStateClient : IDisposable
 
     public ChannelHealth Health { get; } = new();
     public ChannelPrivacy Privacy { get; } = new();
-    public ChannelLoot Loot { get; } = new();
+    public ChannelLoot Loot { get; } = null!;
     public bool Attached => throw new NotImplementedException();
     public long Polls => throw new NotImplementedException();
 
@@ -44,19 +50,6 @@ public sealed class ChannelPrivacy
     public string? OwnName => throw new NotImplementedException();
 
     public void Reset()
-    {
-        throw new NotImplementedException();
-    }
-}
-
-public sealed class ChannelLoot
-{
-    public void WriteConcealment(bool concealed)
-    {
-        throw new NotImplementedException();
-    }
-
-    public bool Ready(long tick)
     {
         throw new NotImplementedException();
     }
