@@ -132,9 +132,9 @@ public sealed partial class FocusCycleHook : IDisposable
         if (IsKeyDownNative(0x5B) || IsKeyDownNative(0x5C))
             modifiers |= RawInput.ModifierKeys.Windows;
 
-        bool matchesForward = nextBinding.Kind == kind && nextBinding.Code == code && nextBinding.Modifiers == modifiers;
-        bool matchesBackward = previousBinding.Kind == kind && previousBinding.Code == code && previousBinding.Modifiers == modifiers;
-        bool matchesHome = homeBinding.Kind == kind && homeBinding.Code == code && homeBinding.Modifiers == modifiers;
+        bool matchesForward = nextBinding.Kind == kind && nextBinding.Code == code && nextBinding.Modifiers == (int)modifiers;
+        bool matchesBackward = previousBinding.Kind == kind && previousBinding.Code == code && previousBinding.Modifiers == (int)modifiers;
+        bool matchesHome = homeBinding.Kind == kind && homeBinding.Code == code && homeBinding.Modifiers == (int)modifiers;
         return (matchesForward ? 1 : 0) + (matchesBackward ? 1 : 0) + (matchesHome ? 1 : 0) == 1
             ? matchesHome
                 ? 2

@@ -12,7 +12,9 @@ namespace LastEpochMultiPilot
     {
         ushort btn;
         bool shr;
-        string keyboardCache;
+        // The Keyboard text that keyboardCode and keyboardModifiers were parsed from; null when
+        // they must be parsed again.
+        string? keyboardCache;
         int keyboardCode;
         // ModifierKeys flags kept as an int, so the model loads where WPF does not run.
         int keyboardModifiers;
@@ -35,6 +37,57 @@ namespace LastEpochMultiPilot
                 if (this.Set(ref this.keyboard, value, Resources.LookupData.GJ()))
                     keyboardCache = null;
             }
+        }
+
+        /// <summary>
+        /// The virtual-key code and ModifierKeys flags of Keyboard, parsed once per text. A code of
+        /// 0 means the text names no key.
+        /// </summary>
+        public (int Code, int Modifiers) KeyboardKey()
+        {
+            if (keyboardCache != this.keyboard)
+            {
+                (keyboardCode, keyboardModifiers) = ParseKeyboard(this.keyboard);
+                keyboardCache = this.keyboard;
+            }
+            return (keyboardCode, keyboardModifiers);
+        }
+
+        /// <summary>
+        /// Reads the text the key captures write, in FocusCycleHook.InputBinding's form: modifiers,
+        /// then one key, joined by '+' ("Ctrl+Shift+F2"). Text that names no keyboard key gives
+        /// (0, 0).
+        /// </summary>
+        public static (int Code, int Modifiers) ParseKeyboard(string? text)
+        {
+            var binding = Bootstrap.FocusCycleHook.InputBinding.Parse(text);
+            return binding.Kind == FocusCycleInputKind.Keyboard ? (binding.Code, binding.Modifiers) : (0, 0);
+        }
+
+        /// <summary>
+        /// XInput button bits by name, with the short names of the same buttons.
+        /// </summary>
+        public static readonly IReadOnlyDictionary<string, ushort> ControllerButtons = new Dictionary<string, ushort>(StringComparer.OrdinalIgnoreCase)
+        {
+            ["DPadUp"] = 0x0001, ["DPadDown"] = 0x0002, ["DPadLeft"] = 0x0004, ["DPadRight"] = 0x0008,
+            ["Start"] = 0x0010, ["Menu"] = 0x0010, ["Back"] = 0x0020, ["View"] = 0x0020, ["LeftThumb"] = 0x0040,
+            ["LS"] = 0x0040, ["RightThumb"] = 0x0080, ["RS"] = 0x0080, ["LeftShoulder"] = 0x0100, ["LB"] = 0x0100,
+            ["RightShoulder"] = 0x0200, ["RB"] = 0x0200, ["A"] = 0x1000, ["B"] = 0x2000, ["X"] = 0x4000, ["Y"] = 0x8000
+        };
+
+        /// <summary>
+        /// The XInput bits of buttons held together, named and joined by '+' ("LB+RB"); 0 when a
+        /// name is unknown.
+        /// </summary>
+        public static ushort ParseButtons(string? text)
+        {
+            ushort buttons = 0;
+            foreach (var part in (text ?? string.Empty).Split('+', StringSplitOptions.TrimEntries | StringSplitOptions.RemoveEmptyEntries))
+            {
+                if (!ControllerButtons.TryGetValue(part, out var bit)) return 0;
+                buttons |= bit;
+            }
+            return buttons;
         }
 
         /// <summary>

@@ -13,10 +13,21 @@ public sealed class AutomaticLoot
         this.slots = slots;
     }
 
-    public void Retreat() => throw new NotImplementedException();
+    /// <summary>
+    /// Every client with a channel stops looting and backs off.
+    /// </summary>
+    public void Retreat()
+    {
+        foreach (var slot in slots())
+            slot.Channel?.Loot.WriteRetreat(true, 0);
+    }
 
     /// <summary>
     /// Direction is 1 for the next slot and -1 for the previous one.
     /// </summary>
-    public void Resume(int direction) => throw new NotImplementedException();
+    public void Resume(int direction)
+    {
+        foreach (var slot in slots())
+            slot.Channel?.Loot.WriteRetreat(false, direction);
+    }
 }

@@ -2,7 +2,7 @@ namespace LastEpochMultiPilot;
 
 /// <summary>
 /// Decides whether a focus change may start, by the same rule FocusCycleHook applies before it
-/// hands a slot over.
+/// hands a slot over, and which slot a focus-cycle step picks.
 /// </summary>
 public static class ClientFocusOrchestrator
 {
@@ -14,6 +14,30 @@ public static class ClientFocusOrchestrator
     {
         var core = context.CoreState;
         return new(core.Allowed && number != core.FocusedSlot && (core.AvailableSlots ?? []).Contains(number));
+    }
+
+    /// <summary>
+    /// The slot a focus-cycle step lands on, or 0 for none: step 2 is home, the first listed slot,
+    /// 1 the next slot and -1 the previous one. From an unlisted slot, next starts at the first
+    /// slot and previous at the last. Past either end a step wraps round when that direction
+    /// wraps. Nothing is picked while focus is not allowed or no slot is listed.
+    /// </summary>
+    public static int CycleTarget(FocusCycleContext context, int step, bool wrapNext, bool wrapPrevious)
+    {
+        var core = context.CoreState;
+        IReadOnlyList<int> slots = core.AvailableSlots ?? [];
+        if (!core.Allowed || slots.Count == 0)
+            return 0;
+        if (step == 2)
+            return slots[0];
+        int index = -1;
+        for (int i = 0; i < slots.Count && index < 0; i++)
+            if (slots[i] == core.FocusedSlot)
+                index = i;
+        int target = index < 0 ? (step > 0 ? 0 : slots.Count - 1) : index + step;
+        bool wrap = step > 0 ? wrapNext : wrapPrevious;
+        return target >= 0 && target < slots.Count ? slots[target]
+            : wrap ? slots[(target + slots.Count) % slots.Count] : 0;
     }
 }
 

@@ -34,14 +34,32 @@ public sealed class GameHudOptions
         LootSoundVolume = Clamp(LootSoundVolume, 0, 1, 0.65);
         LootLpSounds = Bootstrap.LootSoundCatalog.ResolveSelections(LootLpSounds);
         NonLpOpacity = Clamp(NonLpOpacity, 0, 1, 0.55);
-        // Any value other than the two accepted ones, null included, falls back to the default.
-        ExaltedTierFilter = ExaltedTierFilter == Resources.LookupData.aL() || ExaltedTierFilter == Resources.LookupData.al() ? ExaltedTierFilter : Resources.LookupData.ak();
+        // Any value other than the accepted ones, null included, falls back to the default.
+        ExaltedTierFilter = TierFilters.Contains(ExaltedTierFilter) ? ExaltedTierFilter : TierFilters[0];
         ExaltedMinimumAffixes = Math.Clamp(ExaltedMinimumAffixes, 1, 4);
         LootWidth = Clamp(LootWidth, 0.12, 1, 0.28);
         LootHeight = Clamp(LootHeight, 0.1, 1, 0.27);
         LootX = Clamp(LootX, 0, 1 - LootWidth, 0.7);
         LootY = Clamp(LootY, 0, 1 - LootHeight, 0.17);
     }
+
+    /// <summary>
+    /// The exalted tier filters, the default first.
+    /// </summary>
+    internal static string[] TierFilters => new[] { Resources.LookupData.ak(), Resources.LookupData.aL(), Resources.LookupData.al() };
+
+    /// <summary>
+    /// Whether the loot history shows a pickup. With TargetedOnly only targeted ones show; health
+    /// potions show with HealthPotionPickups, and exalted items with ExaltedDetails when at least
+    /// ExaltedMinimumAffixes of their affixes meet the chosen tier filter.
+    /// </summary>
+    internal bool Keeps(Bootstrap.LootPickup pickup) => (!TargetedOnly || pickup.Targeted) && pickup.Kind switch
+    {
+        Bootstrap.LootPickupKind.HealthPotion => HealthPotionPickups,
+        Bootstrap.LootPickupKind.Exalted => ExaltedDetails
+            && pickup.ExaltedAffixes[Math.Max(0, Array.IndexOf(TierFilters, ExaltedTierFilter))] >= ExaltedMinimumAffixes,
+        _ => true
+    };
 
     /// <summary>
     /// NaN and infinities take the fallback first, because Math.Clamp would pass NaN through. The

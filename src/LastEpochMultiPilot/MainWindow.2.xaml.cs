@@ -215,10 +215,24 @@ public partial class MainWindow : Window
         HeaderLinks.Children.Add(welcomeOpenButton);
         HeaderLinks.Children.Add(SupportLogsButton);
         HeaderLinks.Children.Add(killAllAndSteamButton);
+        var setupTab = new Button();
+        setupTab.Click += SetupTab_Click;
+        var followTab = new Button();
+        followTab.Click += FollowTab_Click;
+        var controllersTab = new Button();
+        controllersTab.Click += ControllersTab_Click;
+        var preferencesTab = new Button();
+        preferencesTab.Click += PreferencesTab_Click;
+        var openSteamButton = new Button();
+        openSteamButton.Click += Steam_Click;
+        var launchAllButton = new Button();
+        launchAllButton.Click += LaunchAll_Click;
+        var arrangeButton = new Button();
+        arrangeButton.Click += Arrange_Click;
 
         ClientCountSelector.SelectionChanged += ClientCount_Changed;
         WireToggle(MainPhysical, Physical_Changed);
-        PhysicalSource.SelectionChanged += Physical_Changed;
+        PhysicalSource.SelectionChanged += OnPhysicalChanged;
         WireToggle(PrivacyEnabled, Privacy_Changed);
         WireToggle(NameplateEnabled, Nameplate_Changed);
         var resetNameplatesButton = new Button();
@@ -250,6 +264,8 @@ public partial class MainWindow : Window
         ArrangeFollowersSection.Content = Stack(FollowerDisplay, FollowerGap, ArrangeFollowersButton, FollowerArrangeStatus);
 
         FollowToggle.Click += ToggleFollow_Click;
+        var stopFollowButton = new Button();
+        stopFollowButton.Click += StopFollow_Click;
         DistanceSlider.ValueChanged += Distance_Changed;
         WireToggle(AutoTransitions, Transitions_Changed);
         WireToggle(CatchUpMobilityEnabled, CatchUpMobility_Changed);
@@ -263,7 +279,7 @@ public partial class MainWindow : Window
         WireToggle(AutoRespawnEnabled, Respawn_Changed);
         WireToggle(WarpAfterRespawnEnabled, WarpAfterRespawn_Changed);
         FollowSection.Content = Stack(
-            FollowSummary, FollowToggle, DistanceSlider, DistanceLabel, AutoTransitions, CatchUpMobilityEnabled,
+            FollowSummary, FollowToggle, stopFollowButton, DistanceSlider, DistanceLabel, AutoTransitions, CatchUpMobilityEnabled,
             CatchUpDistanceSlider, CatchUpDistanceLabel, WarpKeySelector, WarpControllerSelector, StatusLinesEnabled,
             LineSettingsSection, AutoRespawnEnabled, WarpAfterRespawnEnabled);
 
@@ -350,11 +366,11 @@ public partial class MainWindow : Window
         var interactAllButton = new Button();
         interactAllButton.Click += InteractAll_Click;
 
-        WireToggle(FocusEnabled, Settings_Changed);
-        WireToggle(ControllerFocusEnabled, Settings_Changed);
-        WireToggle(KeepActive, Settings_Changed);
+        WireToggle(FocusEnabled, KeepActive_Changed);
+        WireToggle(ControllerFocusEnabled, KeepActive_Changed);
+        WireToggle(KeepActive, KeepActive_Changed);
         WireToggle(DeathFocusEnabled, DeathFocus_Changed);
-        WireToggle(HoverFocus, Settings_Changed);
+        WireToggle(HoverFocus, KeepActive_Changed);
         WireFocusBinding(FocusNextKey);
         WireFocusBinding(FocusPreviousKey);
         WireFocusBinding(FocusHomeKey);
@@ -378,16 +394,17 @@ public partial class MainWindow : Window
         WireToggle(CheckUpdates, Settings_Changed);
         WireToggle(AutomaticUpdates, Settings_Changed);
         WireToggle(AccountTracking, Settings_Changed);
-        updateAction.Click += UpdateAction_Click;
+        updateAction.Click += OnCloseClick;
         PreferencesSection.Content = Stack(
             SteamPathBox, GamePathBox, savePathsButton, diagnosticsButton, BossInspectorButton, StartWindowsEnabled,
             CloseBehavior, CheckUpdates, AutomaticUpdates, AccountTracking, updateAction);
 
         var content = Stack(
-            Row(HeaderAnimatedLogo, MainInputSummary, HeaderLinks), LicenseHeader, ActionError, SessionStatus,
-            SessionCount, SetupSection, ClientCards, ArrangeFollowersSection, FollowSection, CombatSection,
-            InteractionsSection, FlaskSection, AutoLootSection, TargetedUniquesSection, MirrorEnabled,
-            interactAllButton, FocusSection, PreferencesSection, Activity);
+            Row(HeaderAnimatedLogo, MainInputSummary, HeaderLinks), Row(setupTab, followTab, controllersTab, preferencesTab),
+            LicenseHeader, ActionError, SessionStatus, SessionCount, Row(openSteamButton, launchAllButton, arrangeButton),
+            SetupSection, ClientCards, ArrangeFollowersSection, FollowSection, CombatSection, InteractionsSection,
+            FlaskSection, AutoLootSection, TargetedUniquesSection, MirrorEnabled, interactAllButton, FocusSection,
+            PreferencesSection, Activity);
         var root = new Grid();
         root.Children.Add(new ScrollViewer { Content = content });
         root.Children.Add(WelcomeHost);

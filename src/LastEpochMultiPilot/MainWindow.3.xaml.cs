@@ -51,11 +51,11 @@ namespace LastEpochMultiPilot
 
         private async void OnCloseClick(object sender, RoutedEventArgs e)
         {
-            // While updates are not ready, the close button runs an update check instead and
-            // leaves the window open.
+            // The update button: while no update is downloaded it checks for one and leaves the
+            // window open; once one is ready it closes the panel, and ShutdownAsync applies it.
             if (!customerUpdates.Ready)
             {
-                await CheckCustomerUpdatesAsync(true);
+                await (updateCheck = CheckCustomerUpdatesAsync(true));
                 return;
             }
             // Pairing the pid with its creation time keeps a reused pid from counting as a live

@@ -117,16 +117,29 @@ public sealed class ChaseTypeRow : Observable
     public bool Selected { get => selected; set => Set(ref selected, value); }
 }
 
-public sealed record UniqueCatalogEntry(ushort Id, string Name);
+public sealed record UniqueCatalogEntry(ushort Id, string Name)
+{
+    /// <summary>
+    /// A blank search lists the targets. Otherwise the first 50 catalog entries whose names hold the
+    /// text, ignoring case, are listed by name, each as its target row when it is already targeted.
+    /// </summary>
+    public static IReadOnlyList<object> Search(IEnumerable<UniqueCatalogEntry> catalog, string text, IReadOnlyList<UniqueTargetRow> targets) =>
+        string.IsNullOrWhiteSpace(text) ? targets.ToArray<object>()
+            : catalog.Where(entry => entry.Name.Contains(text.Trim(), StringComparison.OrdinalIgnoreCase))
+                .OrderBy(entry => entry.Name, StringComparer.CurrentCultureIgnoreCase)
+                .Take(50)
+                .Select(entry => targets.FirstOrDefault(target => target.Id == entry.Id) ?? (object)entry)
+                .ToArray();
+}
 
 public sealed class UniqueTargetRow : Observable
 {
     private int minimumLp;
     /// <summary>
     /// Values outside 0..4 are clamped, e.g. 7 becomes 4 and -1 becomes 0; the setter applies the
-    /// same rule.
+    /// same rule. The parameters carry the property names, so saved preferences load through it.
     /// </summary>
-    public UniqueTargetRow(ushort id, string name, int lp) { Id = id; Name = name; minimumLp = Math.Clamp(lp, 0, 4); }
+    public UniqueTargetRow(ushort id, string name, int minimumLp) { Id = id; Name = name; this.minimumLp = Math.Clamp(minimumLp, 0, 4); }
     public ushort Id { get; }
     public string Name { get; }
     public int MinimumLp { get => minimumLp; set => Set(ref minimumLp, Math.Clamp(value, 0, 4)); }
@@ -185,6 +198,19 @@ internal sealed class BossMonitorWindow : Window
             var handle = new WindowInteropHelper(this).Handle;
             SetStyle(handle, GwlExStyle, new IntPtr(GetStyle(handle, GwlExStyle).ToInt64() | WsExNoActivate));
         };
+    }
+
+    /// <summary>
+    /// Shows the ability in progress, what it means, the fight's phase and the abilities before it.
+    /// </summary>
+    public void Update(string ability, string abilityMeaning, string fightPhase, IEnumerable<string> earlier)
+    {
+        current.Text = ability;
+        meaning.Text = abilityMeaning;
+        phase.Text = fightPhase;
+        history.Children.Clear();
+        foreach (var line in earlier)
+            history.Children.Add(new TextBlock { Text = line, FontSize = 12, Foreground = Brushes.LightGray, TextWrapping = TextWrapping.Wrap, Margin = new Thickness(0, 2, 0, 2) });
     }
 
     public void UpdateHazards(IEnumerable<string> lines)

@@ -1,7 +1,10 @@
 using System;
+using System.IO;
+using System.Linq;
 using System.Runtime.InteropServices;
 using System.Threading.Tasks;
 using System.Windows;
+using System.Windows.Threading;
 using Bootstrap;
 
 namespace LastEpochMultiPilot;
@@ -11,15 +14,98 @@ public partial class MainWindow : Window
     private string AppVersion => typeof(MainWindow).Assembly.GetName().Version?.ToString(3) ?? "?";
 
     /// <summary>
-    /// Takes over game clients that are already running, so they are neither launched twice nor
-    /// left without a channel.
+    /// Runs once the panel is up: adopts the clients already open, shows presence now and every
+    /// 5 seconds, and starts account tracking when the setting is on.
     /// </summary>
-    private Task AdoptRunningGames() => throw new NotImplementedException();
+    private async Task StartClientsAsync()
+    {
+        await AdoptRunningGames();
+        await RefreshPresence();
+        var presence = new DispatcherTimer { Interval = TimeSpan.FromSeconds(5) };
+        presence.Tick += async (_, _) => await RefreshPresence();
+        presence.Start();
+        if (preferences.AccountTracking)
+            GameLauncher.StartProfileAccountTracking(preferences.Accounts, Slots.Select(slot => (slot.Key, slot.ProfilePath)));
+    }
 
     /// <summary>
-    /// Refreshes each slot's Steam and game presence shown on the client cards.
+    /// Takes over game clients that are already running, so they are neither launched twice nor
+    /// left without a channel. Slots whose game has ended are freed first; each game that no slot
+    /// holds goes to the first free slot.
     /// </summary>
-    private Task RefreshPresence() => throw new NotImplementedException();
+    private async Task AdoptRunningGames()
+    {
+        var running = await Task.Run(() => GameLauncher.RunningGames(preferences.GamePath));
+        foreach (var slot in Slots.Where(slot => slot.GamePid > 0 && !slot.Running))
+            ReleaseClient(slot);
+        foreach (var pid in running.Where(pid => Slots.All(slot => slot.GamePid != pid)))
+        {
+            var free = Slots.FirstOrDefault(slot => slot.GamePid == 0);
+            if (free is null) return;
+            var process = GameLauncher.OpenProcess(pid);
+            if (process == nint.Zero) continue;
+            free.GamePid = pid;
+            free.Owned = true;
+            AttachClient(free, process);
+        }
+    }
+
+    /// <summary>
+    /// Refreshes each slot's Steam and game presence shown on the client cards. One Steam serves
+    /// every slot; a slot counts as signed in when Steam is signed in with the slot's account, or
+    /// with any account while the slot has none yet. The client's log in its profile is its
+    /// status file.
+    /// </summary>
+    private async Task RefreshPresence()
+    {
+        var (steamPid, signedIn) = await Task.Run(() =>
+        {
+            var pid = GameLauncher.SteamProcessId();
+            return (pid, pid > 0 ? GameLauncher.SteamAccount() : null);
+        });
+        var steamCreated = CreationStamp(steamPid);
+        foreach (var slot in Slots)
+        {
+            var account = preferences.Accounts.GetValueOrDefault(slot.Key);
+            slot.SteamPid = steamPid;
+            slot.SteamCreated = steamCreated;
+            slot.SteamSignedIn = signedIn is not null && (string.IsNullOrEmpty(account) || account == signedIn);
+            slot.SteamSignInStatus = steamPid == 0 ? "Steam is not running."
+                : signedIn is null ? "Steam is not signed in."
+                : slot.SteamSignedIn ? signedIn
+                : $"Steam is signed in as {signedIn}, not {account}.";
+            slot.AllSteamReady = signedIn is not null;
+            var running = slot.Running;
+            slot.Status = running ? "Running" : "Not running";
+            slot.Detail = running ? $"Process {slot.GamePid}" : string.Empty;
+            var log = new GameProfile(slot.ProfilePath).LogPath;
+            slot.State.StatusPath = File.Exists(log) ? log : string.Empty;
+        }
+    }
+
+    /// <summary>
+    /// The creation FILETIME of the process, the stamp IsProcessAlive compares; zero when it
+    /// cannot be read.
+    /// </summary>
+    private static long CreationStamp(int pid)
+    {
+        var process = GameLauncher.OpenProcess(pid);
+        if (process == nint.Zero) return 0;
+        GetProcessTimes(process, out var created, out _, out _, out _);
+        CloseHandle(process);
+        return created;
+    }
+
+    /// <summary>
+    /// Closes the slot's channel and frees it for another game.
+    /// </summary>
+    private static void ReleaseClient(ClientSlot slot)
+    {
+        slot.Channel?.Dispose();
+        slot.Channel = null!;
+        slot.GamePid = 0;
+        slot.Owned = false;
+    }
 
     /// <summary>
     /// Records the game's creation time, so a reused pid never counts as this game, and opens the
@@ -32,6 +118,7 @@ public partial class MainWindow : Window
         CloseHandle(processHandle);
         slot.Channel?.Dispose();
         slot.Channel = new SharedStateClient(slot.Number, slot.GamePid);
+        WriteAssist(slot);
         slot.LastLaunch = DateTime.Now;
     }
 
@@ -70,10 +157,7 @@ public partial class MainWindow : Window
             try
             {
                 await Task.Run(() => GameLauncher.CloseProcess(target.GamePid));
-                target.Channel?.Dispose();
-                target.Channel = null!;
-                target.GamePid = 0;
-                target.Owned = false;
+                ReleaseClient(target);
             }
             finally
             {

@@ -13,24 +13,27 @@ public partial class MainWindow : Window
     private DateTimeOffset nextUpdateCheck;
     private bool customerRefreshBusy;
     /// <summary>
-    /// The update check the update button started; the buttons stay disabled until it completes.
+    /// The update check that the start or the update button started; the update button stays
+    /// disabled until it completes.
     /// </summary>
     private Task? updateCheck;
 
     /// <summary>
-    /// Shows the licence state in the header. The activate button is offered only while the
-    /// licence does not allow the program to drive the clients.
+    /// Shows the licence state, its plan and the date it holds until in the header. The activate
+    /// button is offered only while the licence does not allow the program to drive the clients.
     /// </summary>
     private void RefreshLicenseUi()
     {
         var state = CustomerLicense.State;
         LicenseHeader.Children.Clear();
         LicenseHeader.Children.Add(new TextBlock { Text = state.Message, Margin = new Thickness(0, 0, 12, 0) });
+        if (state.Valid && state.Plan.Length > 0)
+            LicenseHeader.Children.Add(new TextBlock { Text = state.Plan, Margin = new Thickness(0, 0, 12, 0) });
         if (state.Valid && state.ValidUntil is { } validUntil)
             LicenseHeader.Children.Add(new TextBlock { Text = $"{validUntil.ToLocalTime():d}", Margin = new Thickness(0, 0, 12, 0) });
         if (!CustomerLicense.AllowsRuntime)
         {
-            var activate = new Button();
+            var activate = new Button { Content = AppText.ActivateLicense };
             activate.Click += OnActivateClick;
             LicenseHeader.Children.Add(activate);
         }
@@ -43,22 +46,18 @@ public partial class MainWindow : Window
     /// </summary>
     private void ActivateLicense(string key)
     {
-        var result = Task.Run(() => CustomerLicense.ActivateAsync(key.Trim())).GetAwaiter().GetResult();
+        var result = Task.Run(() => CustomerLicense.ActivateAsync(key)).GetAwaiter().GetResult();
         if (!result.Valid)
             throw new InvalidOperationException(result.Message);
     }
 
     /// <summary>
-    /// The update button is shown in customer builds and stays disabled while a check is running.
+    /// The update button (OnCloseClick) is shown in customer builds and stays disabled while a
+    /// check is running.
     /// </summary>
     private void RefreshUpdateButtons()
     {
         updateAction.Visibility = CustomerBuild.IsCustomer ? Visibility.Visible : Visibility.Collapsed;
         updateAction.IsEnabled = updateCheck?.IsCompleted != false;
-    }
-
-    private void UpdateAction_Click(object sender, RoutedEventArgs e)
-    {
-        updateCheck = CheckCustomerUpdatesAsync(true);
     }
 }

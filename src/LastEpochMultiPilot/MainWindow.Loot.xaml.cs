@@ -1,12 +1,17 @@
 using System;
+using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Data;
 using Bootstrap;
 using LastEpochMultiPilot.Core;
-using Resources;
+using Button = System.Windows.Controls.Button;
 using CheckBox = System.Windows.Controls.CheckBox;
 using ComboBox = System.Windows.Controls.ComboBox;
+using Orientation = System.Windows.Controls.Orientation;
 
 namespace LastEpochMultiPilot;
 
@@ -21,17 +26,86 @@ public partial class MainWindow
     /// </summary>
     private long nextHudPoll;
     private bool editingLootHud;
+    private const int HudPollMilliseconds = 50;
+    /// <summary>
+    /// The uniques the clients have shown of their catalog so far, by id, and the catalog's size.
+    /// </summary>
+    private readonly Dictionary<ushort, UniqueCatalogEntry> uniqueCatalog = new();
+    private int uniqueCatalogTotal;
 
+    /// <summary>
+    /// The loot history sits over the last focused game, or over any open one before a focus change.
+    /// </summary>
+    private ClientSlot? HudSource() =>
+        Slots.FirstOrDefault(slot => slot.Number == lastFocusedGame && slot.GamePid > 0) ?? Slots.FirstOrDefault(slot => slot.GamePid > 0);
+
+    /// <summary>
+    /// Places the focus tag over the newly focused game while it fades, and the loot history over
+    /// the focused game. Every poll also tells each client whether the history shows its pickups
+    /// and sends the automatic loot settings, so a change and a newly opened channel both reach
+    /// the client within one poll.
+    /// </summary>
     private void UpdateGameHud(long now)
     {
-        throw new NotImplementedException();
+        if (now < nextHudPoll) return;
+        nextHudPoll = now + HudPollMilliseconds;
+        var hud = preferences.GameHud;
+        var tagSlot = Slots.FirstOrDefault(slot => slot.Number == focusTagPlayer && slot.GamePid > 0);
+        var tagOpacity = hud.FocusTag && tagSlot is not null ? PlayerLabels.ExpiryFade(now - focusTagAt) : 0;
+        var tagGame = tagSlot is null ? 0 : NativeWindows.FindWindowByProcess(tagSlot.GamePid, true);
+        if (tagOpacity > 0 && GameHudWindow.TryGameArea(tagGame, out var tagArea))
+        {
+            // The game closing its window closes the owned HUD too, so a closed one is replaced.
+            if (activePlayerTag is null || activePlayerTag.WasClosed) activePlayerTag = new FocusTagWindow();
+            activePlayerTag.Update(tagGame, tagArea, HudPlayerName(focusTagPlayer), HudPlayerColor(focusTagPlayer), tagOpacity);
+        }
+        else activePlayerTag?.Conceal();
+
+        var source = HudSource();
+        var game = source is null ? 0 : NativeWindows.FindWindowByProcess(source.GamePid, true);
+        var area = default(ScreenArea);
+        var shown = hud.LootHistory && GameHudWindow.TryGameArea(game, out area);
+        if (shown)
+        {
+            if (lootHistoryHud is null || lootHistoryHud.WasClosed)
+                lootHistoryHud = new LootHistoryWindow(hud, () => session?.SavePreferences(), EndLootHudEdit);
+            RefreshLootHudRows();
+            lootHistoryHud.Update(game, area, 1, editingLootHud);
+        }
+        else lootHistoryHud?.Conceal();
+        foreach (var channel in Slots.Select(slot => slot.Channel).OfType<SharedStateClient>())
+        {
+            channel.Loot.WriteConcealment(shown);
+            channel.Loot.WriteSettings(preferences.AutoLoot, preferences.HighlightLoot);
+        }
+        CollectUniqueCatalog();
     }
 
+    /// <summary>
+    /// Takes the clients' new pickups, plays the sound of each new unique the history keeps, and
+    /// shows the kept pickups newest first.
+    /// </summary>
     private void RefreshLootHudRows()
     {
         // Without an open overlay there are no rows to refresh.
         if (lootHistoryHud is null) return;
-        throw new NotImplementedException();
+        var hud = preferences.GameHud;
+        var now = Environment.TickCount64;
+        var rows = new List<LootHistoryEntry>();
+        foreach (var slot in Slots.Where(slot => slot.Channel is not null))
+        {
+            var fresh = slot.Channel.Loot.Collect();
+            foreach (var pickup in slot.Channel.Loot.Recent.Where(hud.Keeps))
+            {
+                var row = new LootHistoryEntry(HudPlayerName(slot.Number), HudPlayerColor(slot.Number), pickup.Item, pickup.Targeted,
+                    pickup.Detail, pickup.LegendaryPotential, $"{slot.Number}:{pickup.Number}", pickup.CollectedAt);
+                // A pickup that arrives already past its visible time stays silent.
+                if (pickup.Kind == LootPickupKind.Unique && fresh.Contains(pickup) && now - row.CollectedAt < row.VisibleMilliseconds)
+                    lootNotificationAudio.Play(pickup.LegendaryPotential);
+                rows.Add(row);
+            }
+        }
+        lootHistoryHud.SetRows(rows.OrderByDescending(row => row.CollectedAt).ToList());
     }
 
     /// <summary>
@@ -48,8 +122,7 @@ public partial class MainWindow
         ExaltedAlertsEnabled.IsChecked = hud.ExaltedDetails;
         ExaltedCountSelector.ItemsSource = new[] { 1, 2, 3, 4 };
         ExaltedCountSelector.SelectedItem = hud.ExaltedMinimumAffixes;
-        // The three filters GameHudOptions.Normalize accepts.
-        ExaltedTierSelector.ItemsSource = new[] { LookupData.ak(), LookupData.aL(), LookupData.al() };
+        ExaltedTierSelector.ItemsSource = GameHudOptions.TierFilters;
         ExaltedTierSelector.SelectedItem = hud.ExaltedTierFilter;
         var sounds = new[] { LpSound0, LpSound1, LpSound2, LpSound3, LpSound4 };
         for (var i = 0; i < sounds.Length; i++)
@@ -66,11 +139,13 @@ public partial class MainWindow
         RunAllVisible.IsChecked = loot.Mode == AutoLootMode.AllVisible;
         RunSelected.IsChecked = loot.Mode == AutoLootMode.SelectedTypes;
         RunDisabled.IsChecked = loot.Mode == AutoLootMode.Off;
-        // One box per loot category, each tagged with its category.
+        // One box per loot category, bound to its row; a row that changes saves the selected types.
         foreach (var category in Enum.GetValues<LootCategory>())
         {
-            var box = new CheckBox { Content = category.ToString(), Tag = category, IsChecked = loot.SelectedTypes.Contains(category) };
-            WireToggle(box, AutoLoot_Changed);
+            var row = new ChaseTypeRow(category.ToString(), category, loot.SelectedTypes.Contains(category));
+            row.PropertyChanged += ChaseType_Changed;
+            var box = new CheckBox { Content = row.Name, DataContext = row };
+            box.SetBinding(ToggleButton.IsCheckedProperty, nameof(ChaseTypeRow.Selected));
             SelectedTypesPanel.Children.Add(box);
         }
         SetRange(MaximumLootDistance, 5, 60);
@@ -79,6 +154,12 @@ public partial class MainWindow
         FinishCombat.IsChecked = loot.FinishCombat;
         ReturnAfterLoot.IsChecked = loot.ReturnAfterLoot;
         IndependentLoot.IsChecked = loot.IndependentLoot;
+        foreach (var target in loot.UniqueTargets)
+            target.PropertyChanged += UniqueTarget_Changed;
+        UniqueResults.Resources.Add(new DataTemplateKey(typeof(UniqueTargetRow)), UniqueTargetTemplate());
+        UniqueResults.Resources.Add(new DataTemplateKey(typeof(UniqueCatalogEntry)), UniqueEntryTemplate());
+        NoUniqueTargets.Text = "No targeted uniques yet.";
+        RefreshUniqueResults();
     }
 
     private void AutoLoot_Changed(object sender, RoutedEventArgs e)
@@ -89,15 +170,20 @@ public partial class MainWindow
         loot.Mode = RunAllVisible.IsChecked == true ? AutoLootMode.AllVisible
             : RunSelected.IsChecked == true ? AutoLootMode.SelectedTypes
             : AutoLootMode.Off;
-        loot.SelectedTypes = SelectedTypesPanel.Children.OfType<CheckBox>()
-            .Where(box => box.IsChecked == true)
-            .Select(box => (LootCategory)box.Tag)
-            .ToList();
         loot.FinishCombat = FinishCombat.IsChecked == true;
         loot.ReturnAfterLoot = ReturnAfterLoot.IsChecked == true;
         loot.IndependentLoot = IndependentLoot.IsChecked == true;
-        // Automatic loot runs whenever a mode other than Off is chosen.
-        preferences.AutomaticLoot = loot.Mode != AutoLootMode.Off;
+        session?.SavePreferences();
+    }
+
+    private void ChaseType_Changed(object? sender, PropertyChangedEventArgs e)
+    {
+        if (!ready) return;
+        preferences.AutoLoot.SelectedTypes = SelectedTypesPanel.Children.OfType<CheckBox>()
+            .Select(box => box.DataContext).OfType<ChaseTypeRow>()
+            .Where(row => row.Selected)
+            .Select(row => row.Category)
+            .ToList();
         session?.SavePreferences();
     }
 
@@ -171,6 +257,92 @@ public partial class MainWindow
     private void UniqueSearch_Changed(object sender, TextChangedEventArgs e)
     {
         if (!ready) return;
-        throw new NotImplementedException();
+        RefreshUniqueResults();
+    }
+
+    private void RefreshUniqueResults()
+    {
+        var targets = preferences.AutoLoot.UniqueTargets;
+        UniqueResults.ItemsSource = UniqueCatalogEntry.Search(uniqueCatalog.Values, UniqueSearch.Text, targets);
+        NoUniqueTargets.Visibility = targets.Count == 0 ? Visibility.Visible : Visibility.Collapsed;
+        UniqueCatalogStatus.Text = uniqueCatalogTotal == 0
+            ? "The unique catalog loads from a running game."
+            : $"{uniqueCatalog.Count} of {uniqueCatalogTotal} uniques loaded.";
+    }
+
+    /// <summary>
+    /// Keeps every catalog page the clients show; the results follow when the catalog grows.
+    /// </summary>
+    private void CollectUniqueCatalog()
+    {
+        var known = uniqueCatalog.Count;
+        foreach (var channel in Slots.Select(slot => slot.Channel).OfType<SharedStateClient>())
+        {
+            var page = channel.Loot.ReadCatalogPage(out var total);
+            foreach (var entry in page)
+                uniqueCatalog[entry.Id] = entry;
+            uniqueCatalogTotal = Math.Max(uniqueCatalogTotal, total);
+        }
+        if (uniqueCatalog.Count != known)
+            RefreshUniqueResults();
+    }
+
+    private void AddUniqueTarget_Click(object sender, RoutedEventArgs e)
+    {
+        if ((sender as Button)?.Tag is not UniqueCatalogEntry entry) return;
+        var target = new UniqueTargetRow(entry.Id, entry.Name, 0);
+        target.PropertyChanged += UniqueTarget_Changed;
+        preferences.AutoLoot.UniqueTargets.Add(target);
+        RefreshUniqueResults();
+        session?.SavePreferences();
+    }
+
+    private void RemoveUniqueTarget_Click(object sender, RoutedEventArgs e)
+    {
+        if ((sender as Button)?.Tag is not UniqueTargetRow target) return;
+        preferences.AutoLoot.UniqueTargets.Remove(target);
+        RefreshUniqueResults();
+        session?.SavePreferences();
+    }
+
+    private void UniqueTarget_Changed(object? sender, PropertyChangedEventArgs e) => session?.SavePreferences();
+
+    /// <summary>
+    /// A target: its name, its minimum legendary potential and a button that drops it.
+    /// </summary>
+    private DataTemplate UniqueTargetTemplate()
+    {
+        var row = new FrameworkElementFactory(typeof(StackPanel));
+        row.SetValue(StackPanel.OrientationProperty, Orientation.Horizontal);
+        var name = new FrameworkElementFactory(typeof(TextBlock));
+        name.SetBinding(TextBlock.TextProperty, new Binding(nameof(UniqueTargetRow.Name)));
+        var lp = new FrameworkElementFactory(typeof(ComboBox));
+        lp.SetValue(ItemsControl.ItemsSourceProperty, new[] { 0, 1, 2, 3, 4 });
+        lp.SetBinding(Selector.SelectedItemProperty, new Binding(nameof(UniqueTargetRow.MinimumLp)));
+        row.AppendChild(name);
+        row.AppendChild(lp);
+        row.AppendChild(ItemButton(RemoveUniqueTarget_Click));
+        return new DataTemplate { VisualTree = row };
+    }
+
+    /// <summary>
+    /// A catalog entry not yet targeted: a button, named after it, that targets it.
+    /// </summary>
+    private DataTemplate UniqueEntryTemplate()
+    {
+        var add = ItemButton(AddUniqueTarget_Click);
+        add.SetBinding(ContentControl.ContentProperty, new Binding(nameof(UniqueCatalogEntry.Name)));
+        return new DataTemplate { VisualTree = add };
+    }
+
+    /// <summary>
+    /// A button that carries its item in Tag, as the handlers read it.
+    /// </summary>
+    private static FrameworkElementFactory ItemButton(RoutedEventHandler click)
+    {
+        var button = new FrameworkElementFactory(typeof(Button));
+        button.SetBinding(FrameworkElement.TagProperty, new Binding());
+        button.AddHandler(ButtonBase.ClickEvent, click);
+        return button;
     }
 }

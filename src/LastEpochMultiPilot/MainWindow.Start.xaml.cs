@@ -36,37 +36,48 @@ public partial class MainWindow : Window
     public MainWindow(bool hiddenPanel, bool diagnostics, int standbySlot)
     {
         InitializeComponent();
+        Title = AppText.ProductName;
         preview = hiddenPanel;
         preferences = SessionHost.LoadPreferences(SessionHost.DefaultDataRoot);
         session = new SessionHost(preferences, SessionHost.DefaultDataRoot);
         focusCycling = new(() => preferences);
         automaticLoot = new(() => Slots);
         SyncSlots();
-        ClientCards.ItemsSource = Slots;
+        InitializeViews();
         FillControls();
         InitializeNameplates();
         InitializeGameHud();
         InitializeFocusUi();
         InitializeAssist();
+        InitializeChannels();
         PreferencesSection.IsExpanded = diagnostics;
         if (standbySlot != 0)
             WindowState = WindowState.Minimized;
         // The hotkeys and the message hook need the window handle, which exists from
         // SourceInitialized on.
-        SourceInitialized += async (_, _) =>
+        SourceInitialized += (_, _) =>
         {
             handle = new WindowInteropHelper(this).Handle;
             HwndSource.FromHwnd(handle).AddHook(Message);
             RegisterKeys();
             StartFocusInput();
             _ = StartCustomerServicesAsync();
+        };
+        // The start check may close the window, which it can do once the window is loaded, not
+        // while it is still being shown.
+        Loaded += async (_, _) =>
+        {
             if (preview) return;
             await Guard(PrepareStartAccess);
+            // The check closes the panel when an elevated copy takes over; nothing else starts then.
+            if (!IsVisible) return;
             if (session is not null) await Guard(session.Initialize);
+            await Guard(StartClientsAsync);
         };
         Closed += OnClosedStopMonitor;
         Closed += (_, _) =>
         {
+            focusLifetime.Cancel();
             customerTimer?.Stop();
             CloseGameHud();
             focusCycleInput?.Dispose();
@@ -81,16 +92,10 @@ public partial class MainWindow : Window
     /// </summary>
     private void FillControls()
     {
-        ClientCountSelector.ItemsSource = new[] { 1, 2, 3, 4 };
         ClientCountSelector.SelectedItem = preferences.ClientCount;
         MainPhysical.IsChecked = preferences.PhysicalController;
+        PhysicalSource.SelectedIndex = preferences.ControllerIndex;
         PrivacyEnabled.IsChecked = preferences.PrivacyMode;
-        NameplateFont.ItemsSource = NameplateFonts;
-        NameplateFont.DisplayMemberPath = nameof(NameplateOptions.FontOption.Label);
-        NameplateFont.SelectedValuePath = nameof(NameplateOptions.FontOption.Key);
-        SharedNameplateColor.ItemsSource = NameplateColors;
-        foreach (var colorSelector in new[] { P1NameColor, P2NameColor, P3NameColor, P4NameColor })
-            colorSelector.ItemsSource = NameplateColors;
         SetRange(NameplateSize, 50, 200);
         SetRange(DistanceSlider, 1, 10);
         DistanceSlider.Value = preferences.FollowDistance;
@@ -98,6 +103,8 @@ public partial class MainWindow : Window
         CatchUpMobilityEnabled.IsChecked = preferences.CatchUpMobility;
         SetRange(CatchUpDistanceSlider, 5, 60);
         CatchUpDistanceSlider.Value = preferences.CatchUpDistance;
+        WarpKeySelector.Content = preferences.WarpKeyboard;
+        WarpControllerSelector.SelectedItem = preferences.WarpController;
         StatusLinesEnabled.IsChecked = preferences.StatusLines;
         LineStyleRows.ItemsSource = preferences.LineStyles;
         AutoRespawnEnabled.IsChecked = preferences.AutoRespawn;
@@ -147,9 +154,12 @@ public partial class MainWindow : Window
         session?.SavePreferences();
     }
 
+    /// <summary>
+    /// Shows the welcome over the panel; its start button takes it away again.
+    /// </summary>
     private void WelcomeOpen_Click(object sender, RoutedEventArgs e)
     {
-        new GettingStartedWindow { Owner = this, WindowStartupLocation = WindowStartupLocation.CenterOwner }.Show();
+        WelcomeHost.Content = GettingStartedWindow.Build(() => WelcomeHost.Content = null);
     }
 
     /// <summary>

@@ -141,8 +141,8 @@ namespace LastEpochMultiPilot {
             customerTimer = new DispatcherTimer { Interval = TimeSpan.FromSeconds(30d) };
             customerTimer.Tick += OnRefreshTick;
             customerTimer.Start();
-            if (CustomerBuild.IsCustomer) {
-                _ = CheckCustomerUpdatesAsync(false);
+            if (CustomerBuild.IsCustomer && preferences.CheckUpdatesAtLaunch) {
+                updateCheck = CheckCustomerUpdatesAsync(false);
             }
         }
 

@@ -617,8 +617,7 @@ public partial class MainWindow
         }
         // The last focused game is preferred, then any slot with a game process. Either way, a
         // window must exist for that process.
-        var source = Slots.FirstOrDefault(slot => slot.Number == lastFocusedGame && slot.GamePid > 0)
-            ?? Slots.FirstOrDefault(slot => slot.GamePid > 0);
+        var source = HudSource();
         if (source is null || NativeWindows.FindWindowByProcess(source.GamePid, false) == IntPtr.Zero)
         {
             SetActivity(AppText.GameWindowRequired);

@@ -25,6 +25,7 @@ public sealed class ClientSlot : Observable
         controllerStatus = Resources.LookupData.BF();
         steamSignInStatus = Resources.LookupData.eu();
         SteamLogDirectory = Resources.LookupData.s();
+        ProfilePath = Path.Combine(SessionHost.DefaultDataRoot, "profiles", Key);
     }
 
     public string RecoveryStatus { get => recoveryStatus; set => Set(ref recoveryStatus, value, Resources.LookupData.iC()); }
@@ -110,7 +111,10 @@ public sealed class ClientSlot : Observable
     /// The game process is alive; the creation time guards against a reused process id.
     /// </summary>
     public bool Running => GamePid > 0 && Bootstrap.NativeWindows.IsProcessAlive(GamePid, GameCreated);
-    public string ProfilePath { get; set; } = string.Empty;
+    /// <summary>
+    /// The client's own folder in the data folder, named after Key (see GameProfile).
+    /// </summary>
+    public string ProfilePath { get; }
     public ClientState State { get; } = new();
 }
 
@@ -254,6 +258,13 @@ public sealed class Preferences
     /// </summary>
     public List<SlotPreferences> Slots { get; set; } = new() { new(), new(), new(), new() };
     public MirrorMode MirrorPreference { get; set; }
-    public bool MirrorClients { get; set; }
-    public bool AutomaticLoot { get; set; }
+    /// <summary>
+    /// The mirror switch, stored once as MirrorActions, which NeedsControllerAccess reads.
+    /// </summary>
+    [System.Text.Json.Serialization.JsonIgnore]
+    public bool MirrorClients { get => MirrorActions; set => MirrorActions = value; }
+    /// <summary>
+    /// Automatic loot runs whenever a mode other than Off is chosen.
+    /// </summary>
+    public bool AutomaticLoot => AutoLoot.Mode != AutoLootMode.Off;
 }

@@ -186,6 +186,10 @@ public sealed class AutoLootOptions
     /// Each follower loots on its own instead of waiting for the whole group.
     /// </summary>
     public bool IndependentLoot { get; set; }
+    /// <summary>
+    /// Uniques the clients target, each from its minimum legendary potential.
+    /// </summary>
+    public List<UniqueTargetRow> UniqueTargets { get; set; } = new();
 }
 
 public enum LootCategory

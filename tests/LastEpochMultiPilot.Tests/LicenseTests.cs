@@ -1,3 +1,5 @@
+using System.Security.Cryptography;
+using System.Text;
 using System.Text.Json;
 using Resources;
 using Xunit;
@@ -43,4 +45,35 @@ public class LicenseTests
         Assert.Equal("hw-2", root.GetProperty(LookupData.CachedString338()).GetString());
         Assert.Equal("4.5", root.GetProperty(LookupData.CachedString342()).GetString());
     }
+
+    [Theory]
+    [InlineData("")]
+    [InlineData("a.b.c")]
+    public void VerifyRefusesAMalformedToken(string token)
+    {
+        Assert.False(LicenseToken.Verify(token, "hw-1", DateTimeOffset.UtcNow, 0, 0, "1.0.0").Valid);
+    }
+
+    [Fact]
+    public void VerifyRefusesATokenSignedWithAnotherKey()
+    {
+        // A well-formed, unexpired token for this device and product, signed with a key made here:
+        // EmbeddedKey is not its key, so the signature does not verify.
+        using var key = ECDsa.Create(ECCurve.NamedCurves.nistP256);
+        var exp = DateTimeOffset.UtcNow.AddDays(30).ToUnixTimeSeconds();
+        var payload = Base64Url(Encoding.UTF8.GetBytes($"{{\"exp\":{exp},\"hwid\":\"hw-1\",\"product\":\"{CustomerBuild.AppSlug}\",\"plan\":\"pro\"}}"));
+        var token = payload + "." + Base64Url(key.SignData(Encoding.ASCII.GetBytes(payload), HashAlgorithmName.SHA256));
+        var result = LicenseToken.Verify(token, "hw-1", DateTimeOffset.UtcNow, 0, 0, "1.0.0");
+        Assert.False(result.Valid);
+        Assert.Null(result.ValidUntil);
+    }
+
+    [Fact]
+    public void WithoutAVerifiedLicenseClientsMayNotBeDriven()
+    {
+        Assert.False(CustomerLicense.AllowsRuntime);
+        Assert.Throws<InvalidOperationException>(CustomerLicense.ThrowIfNotAllowed);
+    }
+
+    private static string Base64Url(byte[] bytes) => Convert.ToBase64String(bytes).TrimEnd('=').Replace('+', '-').Replace('/', '_');
 }

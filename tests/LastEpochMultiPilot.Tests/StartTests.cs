@@ -1,0 +1,67 @@
+using System.Text.Json;
+using LastEpochMultiPilot.Core;
+using Xunit;
+
+namespace LastEpochMultiPilot.Tests;
+
+/// <summary>
+/// Saving and reading Preferences back cannot run here: System.Text.Json reads every property's
+/// type, and LineStyle.DrawingColor's Color loads PresentationCore, which only Windows has. The
+/// tests keep to the paths that never reach the serializer.
+/// </summary>
+public sealed class StartTests : IDisposable
+{
+    private readonly string root = Directory.CreateTempSubdirectory().FullName;
+
+    public StartTests() => StringTable.Fill();
+
+    public void Dispose() => Directory.Delete(root, true);
+
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void LoadPreferencesGivesUpgradedDefaultsWhenTheFileIsMissingOrUnreadable(bool unreadable)
+    {
+        var dataRoot = Path.Combine(root, "data");
+        // A folder in the file's place cannot be read as a file.
+        if (unreadable) Directory.CreateDirectory(Path.Combine(dataRoot, SessionHost.PreferencesFile));
+        var preferences = SessionHost.LoadPreferences(dataRoot);
+        Assert.Equal(new Preferences().ClientCount, preferences.ClientCount);
+        Assert.Equal(2, preferences.ActionDefaultsVersion);
+        Assert.Equal(1, preferences.ShortcutDefaultsVersion);
+    }
+
+    [Fact]
+    public void WriteLiveStatusCreatesTheDataFolderAndWritesFollowingAndClientCount()
+    {
+        var dataRoot = Path.Combine(root, "data");
+        new SessionHost(new Preferences { ClientCount = 3 }, dataRoot).WriteLiveStatus(true);
+        using var status = JsonDocument.Parse(File.ReadAllText(Path.Combine(dataRoot, SessionHost.LiveStatusFile)));
+        Assert.True(status.RootElement.GetProperty("Following").GetBoolean());
+        Assert.Equal(3, status.RootElement.GetProperty("ClientCount").GetInt32());
+    }
+
+    [Fact]
+    public void NameplateDefaultsNameEntriesOfTheFontAndColourLists()
+    {
+        var options = new NameplateOptions();
+        // The panel falls back to "default" for a font and to "Blue" for a colour.
+        Assert.Equal("default", NameplateOptions.Fonts[0].Key);
+        Assert.Contains(NameplateOptions.Fonts, font => font.Key == options.Font);
+        Assert.Contains("Blue", NameplateOptions.Palette.Keys);
+        Assert.Contains(options.SharedColor, NameplateOptions.Palette.Keys);
+        Assert.Equal(4, options.PlayerColors.Length);
+        Assert.All(options.PlayerColors, color => Assert.Contains(color, NameplateOptions.Palette.Keys));
+    }
+
+    [Fact]
+    public void NameplatePaletteGivesThreeComponentsFromZeroToOne()
+    {
+        // The HUD scales each component by 255 into a byte.
+        Assert.All(NameplateOptions.Palette.Values, color =>
+        {
+            Assert.Equal(3, color.Length);
+            Assert.All(color, component => Assert.InRange(component, 0, 1));
+        });
+    }
+}
