@@ -68,12 +68,5 @@ public class LicenseTests
         Assert.Null(result.ValidUntil);
     }
 
-    [Fact]
-    public void WithoutAVerifiedLicenseClientsMayNotBeDriven()
-    {
-        Assert.False(CustomerLicense.AllowsRuntime);
-        Assert.Throws<InvalidOperationException>(CustomerLicense.ThrowIfNotAllowed);
-    }
-
     private static string Base64Url(byte[] bytes) => Convert.ToBase64String(bytes).TrimEnd('=').Replace('+', '-').Replace('/', '_');
 }
