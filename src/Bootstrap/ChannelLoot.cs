@@ -35,9 +35,10 @@ public sealed class ChannelLoot
 {
     const int RingSlots = 8, PickupBytes = 192, PageEntries = 23, EntryBytes = 64, MaxTargets = 245;
     /// <summary>
-    /// The loot history shows at most this many rows, so no more are kept.
+    /// The loot history shows at most 12 rows, of the pickups it keeps; more are held so the ones
+    /// it leaves out do not push a kept one out early.
     /// </summary>
-    const int Kept = 12;
+    const int Kept = 64;
     /// <summary>
     /// A ready report older than this counts as not ready.
     /// </summary>

@@ -32,6 +32,10 @@ public sealed partial class SharedMemoryBridge {
 	/// </summary>
 	internal MemoryMappedViewAccessor SharedView => sharedView;
 	internal MemoryMappedViewAccessor AckView => ackView;
+	/// <summary>
+	/// Opens or closes the game-side layout edit session.
+	/// </summary>
+	internal void BeginLayoutEditSession(bool editing) => layoutEditor.BeginLayoutEditSession(editing);
 }
 
 /// <summary>

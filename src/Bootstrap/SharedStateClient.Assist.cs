@@ -30,6 +30,10 @@ namespace Bootstrap;
 public sealed partial class SharedStateClient
 {
     const int SkillBytes = 16, LineBytes = 128, HistoryLines = 5, HazardLines = 6;
+    /// <summary>
+    /// The last stamp written; each write moves it on, so two in one millisecond still differ.
+    /// </summary>
+    ulong assistStamp;
 
     /// <summary>
     /// Sends the settings one client plays with; skills are expected one per slot, as
@@ -55,7 +59,8 @@ public sealed partial class SharedStateClient
         view.Write(2156, flasks.HealthBelow);
         view.Write(2160, flasks.MinimumFlasks);
         view.Write(2164, flasks.MaximumDistance);
-        view.Write(2048, (ulong)Environment.TickCount64);
+        assistStamp = Math.Max(assistStamp + 1, (ulong)Environment.TickCount64);
+        view.Write(2048, assistStamp);
     }
 
     /// <summary>

@@ -111,6 +111,12 @@ public sealed partial class SharedStateClient : IDisposable
         Shared.WriteArray(92, colors, 0, Math.Min(colors.Length, 11));
     }
 
+    /// <summary>
+    /// Opens the game-side layout edit session while the panel's loot overlay is edited, and
+    /// closes it after.
+    /// </summary>
+    public void EditLayout(bool editing) => bridge.BeginLayoutEditSession(editing);
+
     public void Dispose() => bridge.Dispose();
 }
 

@@ -11,7 +11,10 @@ namespace Bootstrap;
 /// </summary>
 public static class WindowIconBinder
 {
-    private static ImageSource? icon;
+    /// <summary>
+    /// Loaded once: an executable without an icon is not searched again for each window.
+    /// </summary>
+    private static readonly Lazy<ImageSource?> icon = new(LoadIcon);
     private static bool registered;
 
     public static void RegisterIcon()
@@ -25,8 +28,8 @@ public static class WindowIconBinder
     private static void OnLoaded(object sender, RoutedEventArgs e)
     {
         // A window that chose its own icon keeps it.
-        if (sender is Window { Icon: null } window && (icon ??= LoadIcon()) is not null)
-            window.Icon = icon;
+        if (sender is Window { Icon: null } window && icon.Value is not null)
+            window.Icon = icon.Value;
     }
 
     private static ImageSource? LoadIcon()

@@ -25,7 +25,15 @@ public partial class App : Application
         {
             // The lease name ends with the user's SID, so each user gets one panel. Hidden preview
             // runs skip this, so they can run while a panel is open.
-            writerLease = new Mutex(true, LookupData.d() + WindowsIdentity.GetCurrent().User!.Value, out var createdNew);
+            var createdNew = false;
+            try
+            {
+                writerLease = new Mutex(true, LookupData.d() + WindowsIdentity.GetCurrent().User!.Value, out createdNew);
+            }
+            catch (UnauthorizedAccessException)
+            {
+                // A normal start cannot open an elevated panel's lease: that panel is running.
+            }
             if (!createdNew)
             {
                 // Matching by process name can find this process too, so its own id is excluded.
@@ -44,7 +52,7 @@ public partial class App : Application
 
                 // The existing mutex is not owned here, so it is disposed without ReleaseMutex,
                 // which would throw.
-                writerLease.Dispose();
+                writerLease?.Dispose();
                 writerLease = null;
                 Shutdown();
                 return;

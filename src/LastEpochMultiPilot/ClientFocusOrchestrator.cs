@@ -39,6 +39,20 @@ public static class ClientFocusOrchestrator
         return target >= 0 && target < slots.Count ? slots[target]
             : wrap ? slots[(target + slots.Count) % slots.Count] : 0;
     }
+
+    /// <summary>
+    /// 1 when the target is the running slot after the last focused one, -1 when it is the one
+    /// before (both wrap around), and 0 for any other target, so a direct jump is not a relative
+    /// move. With two slots the other one counts as next.
+    /// </summary>
+    public static int RelativeDirection(int[] running, int lastFocused, int target)
+    {
+        int index = Array.IndexOf(running, lastFocused);
+        if (index < 0 || target == lastFocused)
+            return 0;
+        return running[(index + 1) % running.Length] == target ? 1
+            : running[(index + running.Length - 1) % running.Length] == target ? -1 : 0;
+    }
 }
 
 public readonly record struct FocusChangeResult(bool Started);

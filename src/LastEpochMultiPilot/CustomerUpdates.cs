@@ -38,14 +38,15 @@ internal sealed class CustomerUpdates
     }
 
     /// <summary>
-    /// Starts Velopack's updater, which waits for this process to exit, applies the release and
-    /// starts the panel again.
+    /// Starts Velopack's updater, which waits for this process to exit, applies the release and,
+    /// when asked, starts the panel again. The release is handed over once.
     /// </summary>
-    public void zy()
+    public void zy(bool restart = true)
     {
         if (pending is not null)
         {
-            manager.WaitExitThenApplyUpdates(pending, silent: false, restart: true);
+            manager.WaitExitThenApplyUpdates(pending, silent: false, restart: restart);
+            pending = null;
         }
     }
 }

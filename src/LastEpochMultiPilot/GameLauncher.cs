@@ -80,7 +80,18 @@ internal static class GameLauncher
     {
         StopProfileAccountTracking();
         accountTracking = new DispatcherTimer { Interval = TimeSpan.FromSeconds(5) };
-        accountTracking.Tick += (_, _) => TrackProfileAccounts(accounts, profiles);
+        accountTracking.Tick += (_, _) =>
+        {
+            // An exception must not escape the DispatcherTimer; the next tick tries again.
+            try
+            {
+                TrackProfileAccounts(accounts, profiles);
+            }
+            catch (Exception ex)
+            {
+                CustomerLicense.LogError("account-tracking-failed", ex);
+            }
+        };
         accountTracking.Start();
         TrackProfileAccounts(accounts, profiles);
     }

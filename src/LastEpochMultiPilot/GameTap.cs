@@ -56,15 +56,11 @@ internal static class GameTap
     }
 
     /// <summary>
-    /// After a DPI change WPF itself renders at the new DPI, so no correction remains.
+    /// WPF adopts the new DPI only after the DpiChanged handlers return, so the new DPI is applied
+    /// once it has; unless a handler kept WPF at the old DPI, no correction remains.
     /// </summary>
-    internal static void ApplyDpi(HwndSource source, HwndDpiChangedEventArgs e, FrameworkElement? root)
-    {
-        if (root is not null)
-        {
-            Scale(root, 1, 1);
-        }
-    }
+    internal static void ApplyDpi(HwndSource source, HwndDpiChangedEventArgs e, FrameworkElement? root) =>
+        source.Dispatcher.InvokeAsync(() => ApplyDpi(source, root, e.NewDpi.DpiScaleX, e.NewDpi.DpiScaleY));
 
     /// <summary>
     /// Answers WM_MOUSEACTIVATE with MA_NOACTIVATE, so a click on the HUD never takes focus from

@@ -229,6 +229,8 @@ public partial class MainWindow : Window
         launchAllButton.Click += LaunchAll_Click;
         var arrangeButton = new Button();
         arrangeButton.Click += Arrange_Click;
+        var forceKillButton = new Button();
+        forceKillButton.Click += ForceKillClient_Click;
 
         ClientCountSelector.SelectionChanged += ClientCount_Changed;
         WireToggle(MainPhysical, Physical_Changed);
@@ -401,7 +403,7 @@ public partial class MainWindow : Window
 
         var content = Stack(
             Row(HeaderAnimatedLogo, MainInputSummary, HeaderLinks), Row(setupTab, followTab, controllersTab, preferencesTab),
-            LicenseHeader, ActionError, SessionStatus, SessionCount, Row(openSteamButton, launchAllButton, arrangeButton),
+            LicenseHeader, ActionError, SessionStatus, SessionCount, Row(openSteamButton, launchAllButton, arrangeButton, forceKillButton),
             SetupSection, ClientCards, ArrangeFollowersSection, FollowSection, CombatSection, InteractionsSection,
             FlaskSection, AutoLootSection, TargetedUniquesSection, MirrorEnabled, interactAllButton, FocusSection,
             PreferencesSection, Activity);

@@ -41,7 +41,7 @@ namespace LastEpochMultiPilot
                 RefreshLicenseUi();
                 if (CustomerBuild.IsCustomer && DateTimeOffset.UtcNow >= nextUpdateCheck)
                 {
-                    await CheckCustomerUpdatesAsync(false);
+                    await (updateCheck = CheckCustomerUpdatesAsync(false));
                     nextUpdateCheck = DateTimeOffset.UtcNow.AddHours(4);
                 }
             }
@@ -51,8 +51,8 @@ namespace LastEpochMultiPilot
 
         private async void OnCloseClick(object sender, RoutedEventArgs e)
         {
-            // The update button: while no update is downloaded it checks for one and leaves the
-            // window open; once one is ready it closes the panel, and ShutdownAsync applies it.
+            // While updates are not ready, the close button runs an update check instead and
+            // leaves the window open.
             if (!customerUpdates.Ready)
             {
                 await (updateCheck = CheckCustomerUpdatesAsync(true));

@@ -85,6 +85,9 @@ public partial class MainWindow
             catch (Exception ex)
             {
                 SetActivity(ex.Message);
+                // A failed tick leaves every client idle, so none keeps the last move it was sent.
+                foreach (var slot in Slots)
+                    try { NeutralFocusClient(slot); } catch { }
             }
         };
         channelPoll.Start();
@@ -98,6 +101,12 @@ public partial class MainWindow
     /// </summary>
     private void PollChannels(long now)
     {
+        // Once the licence lapses no client is driven; AdoptRunningGames attaches them again.
+        if (!CustomerLicense.AllowsRuntime)
+        {
+            if (Slots.Any(slot => slot.Channel is not null)) ShutdownChannels();
+            return;
+        }
         var leader = MirrorServer;
         foreach (var slot in Slots)
         {
@@ -131,7 +140,7 @@ public partial class MainWindow
         if (following && leader is not null)
         {
             if (warpPressed && !warpHeld)
-                foreach (var slot in Slots.Where(slot => slot != leader)) StartWarp(slot, now, false);
+                foreach (var slot in Slots.Where(slot => slot != leader && slot.FollowEnabled)) StartWarp(slot, now, false);
             if (leader.Channel is { Dead: false })
                 foreach (var number in reviveWarp.ToArray())
                     if (reviveWarp.Remove(number) && Slots.FirstOrDefault(slot => slot.Number == number) is { } revived)
@@ -220,7 +229,8 @@ public partial class MainWindow
     }
 
     /// <summary>
-    /// Warps and pending pulses stop first, then every channel is closed and dropped from its slot.
+    /// Warps and pending pulses stop first, then every channel is closed and its slot freed, so
+    /// AdoptRunningGames can take a game that still runs over again.
     /// </summary>
     private void ShutdownChannels()
     {
@@ -228,10 +238,7 @@ public partial class MainWindow
         tests.Clear();
         interactPulses.Clear();
         foreach (var slot in Slots)
-        {
-            slot.Channel?.Dispose();
-            slot.Channel = null!;
-        }
+            ReleaseClient(slot);
         attached = false;
     }
 
@@ -277,11 +284,11 @@ public partial class MainWindow
         if (key is Key.LeftCtrl or Key.RightCtrl or Key.LeftAlt or Key.RightAlt or Key.LeftShift or Key.RightShift
             or Key.LWin or Key.RWin)
             return;
-        // Escape ends the capture and keeps the stored key; the key is stored in the text
-        // ActionBinding.ParseKeyboard reads.
-        if (key != Key.Escape)
+        // Escape ends the capture and keeps the stored key, as does a key that has no name; the key
+        // is stored in the text ActionBinding.ParseKeyboard reads.
+        if (key != Key.Escape && new FocusCycleHook.InputBinding(FocusCycleInputKind.Keyboard, KeyInterop.VirtualKeyFromKey(key), (int)Keyboard.Modifiers).ToString() is { Length: > 0 } text)
         {
-            preferences.WarpKeyboard = new FocusCycleHook.InputBinding(FocusCycleInputKind.Keyboard, KeyInterop.VirtualKeyFromKey(key), (int)Keyboard.Modifiers).ToString();
+            preferences.WarpKeyboard = text;
             session?.SavePreferences();
         }
         capturingWarpKey = false;

@@ -19,13 +19,13 @@ public partial class MainWindow : Window
     /// </summary>
     private async Task StartClientsAsync()
     {
-        await AdoptRunningGames();
-        await RefreshPresence();
         var presence = new DispatcherTimer { Interval = TimeSpan.FromSeconds(5) };
-        presence.Tick += async (_, _) => await RefreshPresence();
+        presence.Tick += async (_, _) => await Guard(RefreshPresence);
         presence.Start();
         if (preferences.AccountTracking)
             GameLauncher.StartProfileAccountTracking(preferences.Accounts, Slots.Select(slot => (slot.Key, slot.ProfilePath)));
+        await AdoptRunningGames();
+        await RefreshPresence();
     }
 
     /// <summary>
@@ -38,16 +38,29 @@ public partial class MainWindow : Window
         var running = await Task.Run(() => GameLauncher.RunningGames(preferences.GamePath));
         foreach (var slot in Slots.Where(slot => slot.GamePid > 0 && !slot.Running))
             ReleaseClient(slot);
+        string? failure = null;
         foreach (var pid in running.Where(pid => Slots.All(slot => slot.GamePid != pid)))
         {
             var free = Slots.FirstOrDefault(slot => slot.GamePid == 0);
-            if (free is null) return;
+            if (free is null) break;
             var process = GameLauncher.OpenProcess(pid);
             if (process == nint.Zero) continue;
+            // AttachClient reads GamePid; a slot whose channel cannot open (no licence) is freed
+            // again, and the other games are still adopted.
             free.GamePid = pid;
-            free.Owned = true;
-            AttachClient(free, process);
+            try
+            {
+                AttachClient(free, process);
+                free.Owned = true;
+            }
+            catch (Exception ex)
+            {
+                ReleaseClient(free);
+                failure = ex.Message;
+            }
         }
+        if (failure is not null)
+            SetActivity(failure);
     }
 
     /// <summary>
@@ -156,7 +169,10 @@ public partial class MainWindow : Window
             target.Busy = true;
             try
             {
-                await Task.Run(() => GameLauncher.CloseProcess(target.GamePid));
+                // Only the game with the slot's creation time is closed, never a process that reused
+                // its pid.
+                if (target.Running)
+                    await Task.Run(() => GameLauncher.CloseProcess(target.GamePid));
                 ReleaseClient(target);
             }
             finally

@@ -11,7 +11,6 @@ using LastEpochMultiPilot.Core;
 using Button = System.Windows.Controls.Button;
 using CheckBox = System.Windows.Controls.CheckBox;
 using ComboBox = System.Windows.Controls.ComboBox;
-using Orientation = System.Windows.Controls.Orientation;
 
 namespace LastEpochMultiPilot;
 
@@ -312,16 +311,11 @@ public partial class MainWindow
     /// </summary>
     private DataTemplate UniqueTargetTemplate()
     {
-        var row = new FrameworkElementFactory(typeof(StackPanel));
-        row.SetValue(StackPanel.OrientationProperty, Orientation.Horizontal);
-        var name = new FrameworkElementFactory(typeof(TextBlock));
-        name.SetBinding(TextBlock.TextProperty, new Binding(nameof(UniqueTargetRow.Name)));
-        var lp = new FrameworkElementFactory(typeof(ComboBox));
+        var row = TemplateRow(typeof(TextBlock), TextBlock.TextProperty, nameof(UniqueTargetRow.Name));
+        var lp = Element(typeof(ComboBox), Selector.SelectedItemProperty, nameof(UniqueTargetRow.MinimumLp));
         lp.SetValue(ItemsControl.ItemsSourceProperty, new[] { 0, 1, 2, 3, 4 });
-        lp.SetBinding(Selector.SelectedItemProperty, new Binding(nameof(UniqueTargetRow.MinimumLp)));
-        row.AppendChild(name);
         row.AppendChild(lp);
-        row.AppendChild(ItemButton(RemoveUniqueTarget_Click));
+        row.AppendChild(CardButton(RemoveUniqueTarget_Click, null));
         return new DataTemplate { VisualTree = row };
     }
 
@@ -330,19 +324,8 @@ public partial class MainWindow
     /// </summary>
     private DataTemplate UniqueEntryTemplate()
     {
-        var add = ItemButton(AddUniqueTarget_Click);
+        var add = CardButton(AddUniqueTarget_Click, null);
         add.SetBinding(ContentControl.ContentProperty, new Binding(nameof(UniqueCatalogEntry.Name)));
         return new DataTemplate { VisualTree = add };
-    }
-
-    /// <summary>
-    /// A button that carries its item in Tag, as the handlers read it.
-    /// </summary>
-    private static FrameworkElementFactory ItemButton(RoutedEventHandler click)
-    {
-        var button = new FrameworkElementFactory(typeof(Button));
-        button.SetBinding(FrameworkElement.TagProperty, new Binding());
-        button.AddHandler(ButtonBase.ClickEvent, click);
-        return button;
     }
 }

@@ -39,7 +39,9 @@ public partial class MainWindow : Window
         Title = AppText.ProductName;
         preview = hiddenPanel;
         preferences = SessionHost.LoadPreferences(SessionHost.DefaultDataRoot);
-        session = new SessionHost(preferences, SessionHost.DefaultDataRoot);
+        // A hidden preview gets no session, so nothing it changes is saved over the user's
+        // preferences.
+        session = preview ? null : new SessionHost(preferences, SessionHost.DefaultDataRoot);
         focusCycling = new(() => preferences);
         automaticLoot = new(() => Slots);
         SyncSlots();
@@ -83,6 +85,8 @@ public partial class MainWindow : Window
             focusCycleInput?.Dispose();
             ShutdownChannels();
             session?.SavePreferences();
+            // Applies a downloaded update, if any, however the panel closes.
+            customerUpdates.zy(false);
         };
         ready = true;
     }
@@ -142,7 +146,10 @@ public partial class MainWindow : Window
         while (Slots.Count < preferences.ClientCount)
             Slots.Add(new ClientSlot(Slots.Count + 1));
         while (Slots.Count > preferences.ClientCount)
+        {
+            Slots[^1].Channel?.Dispose();
             Slots.RemoveAt(Slots.Count - 1);
+        }
     }
 
     private void ClientCount_Changed(object sender, SelectionChangedEventArgs e)

@@ -28,9 +28,9 @@ public partial class MainWindow : Window
         NameplateFont.SelectedValuePath = nameof(NameplateOptions.FontOption.Key);
         foreach (var colorSelector in new[] { SharedNameplateColor, P1NameColor, P2NameColor, P3NameColor, P4NameColor })
             colorSelector.ItemsSource = NameplateColors;
-        // The program names one controller shortcut for warping, its default; a stored one that
-        // differs stays on offer.
-        WarpControllerSelector.ItemsSource = new[] { global::Resources.LookupData.aS(), preferences.WarpController }.Distinct().ToArray();
+        // Every controller button is offered for warping; a stored shortcut that is none of them
+        // stays on offer.
+        WarpControllerSelector.ItemsSource = ActionBinding.ControllerButtons.Keys.Append(preferences.WarpController).Distinct().ToArray();
     }
 
     /// <summary>

@@ -284,7 +284,7 @@ public partial class MainWindow
         session?.SavePreferences();
         if (preferences.AccountTracking) GameLauncher.StartProfileAccountTracking(preferences.Accounts, Slots.Select(slot => (slot.Key, slot.ProfilePath)));
         else GameLauncher.StopProfileAccountTracking();
-        if (CheckUpdates.IsChecked == true) _ = CheckCustomerUpdatesAsync(false);
+        if (CheckUpdates.IsChecked == true) updateCheck = CheckCustomerUpdatesAsync(false);
         else if (updateCheck?.IsCompleted != false) RefreshUpdateButtons();
     }
 
@@ -300,7 +300,7 @@ public partial class MainWindow
         // Controllers restart only when the setting actually changed or when nothing is attached
         // yet.
         if (was == preferences.PhysicalController && attached) return;
-        await RestartControllers();
+        await Guard(RestartControllers);
     }
 
     private void Transitions_Changed(object sender, RoutedEventArgs e)
@@ -624,6 +624,7 @@ public partial class MainWindow
             return;
         }
         editingLootHud = true;
+        foreach (var slot in Slots) slot.Channel?.EditLayout(true);
         // Editing the overlay switches loot history on, and the checkbox is updated to match.
         preferences.GameHud.LootHistory = true;
         if (FindName("GameHudLootHistory") is CheckBox lootHistory)
@@ -636,6 +637,7 @@ public partial class MainWindow
     private void EndLootHudEdit()
     {
         editingLootHud = false;
+        foreach (var slot in Slots) slot.Channel?.EditLayout(false);
         lootHistoryHud?.DisableInteraction();
         session?.SavePreferences();
         RefreshHudSettings();

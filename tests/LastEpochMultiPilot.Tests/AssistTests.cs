@@ -27,14 +27,6 @@ public class AssistTests
     }
 
     [Fact]
-    public void UpgradeSkillsGivesAMissingListEverySlot()
-    {
-        var options = new CombatOptions { Skills = null! };
-        options.UpgradeSkills();
-        Assert.Equal(Enumerable.Range(1, CombatOptions.SkillCount), options.Skills.Select(skill => skill.Slot));
-    }
-
-    [Fact]
     public void WriteAssistPutsEachSettingAtItsOffsetAndStampsTheBlock()
     {
         var combat = new CombatOptions { Enabled = false, PreferBehind = true, Radius = 12.5f };

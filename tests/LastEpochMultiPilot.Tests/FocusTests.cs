@@ -56,6 +56,18 @@ public class FocusTests
         Assert.Equal(0, ClientFocusOrchestrator.CycleTarget(Context(allowed, 1, slots), 2, true, true));
     }
 
+    [Theory]
+    [InlineData(new[] { 1, 2, 3 }, 3, 1, 1)]
+    [InlineData(new[] { 1, 2, 3 }, 1, 3, -1)]
+    [InlineData(new[] { 1, 2 }, 1, 2, 1)]
+    [InlineData(new[] { 1, 2, 3, 4 }, 1, 3, 0)]
+    [InlineData(new[] { 1, 2, 3 }, 4, 1, 0)]
+    [InlineData(new[] { 1 }, 1, 1, 0)]
+    public void RelativeDirectionIsNextOrPreviousRunningSlotOnly(int[] running, int lastFocused, int target, int direction)
+    {
+        Assert.Equal(direction, ClientFocusOrchestrator.RelativeDirection(running, lastFocused, target));
+    }
+
     private static FocusCycleContext Context(bool allowed, int focused, int[]? slots) =>
         new() { CoreState = new() { Allowed = allowed, FocusedSlot = focused, AvailableSlots = slots } };
 }

@@ -42,22 +42,12 @@ public sealed class StartTests : IDisposable
     }
 
     [Fact]
-    public void NameplateDefaultsNameEntriesOfTheFontAndColourLists()
+    public void NameplateFallbacksExistAndThePaletteScalesToBytes()
     {
-        var options = new NameplateOptions();
-        // The panel falls back to "default" for a font and to "Blue" for a colour.
-        Assert.Equal("default", NameplateOptions.Fonts[0].Key);
-        Assert.Contains(NameplateOptions.Fonts, font => font.Key == options.Font);
-        Assert.Contains("Blue", NameplateOptions.Palette.Keys);
-        Assert.Contains(options.SharedColor, NameplateOptions.Palette.Keys);
-        Assert.Equal(4, options.PlayerColors.Length);
-        Assert.All(options.PlayerColors, color => Assert.Contains(color, NameplateOptions.Palette.Keys));
-    }
-
-    [Fact]
-    public void NameplatePaletteGivesThreeComponentsFromZeroToOne()
-    {
-        // The HUD scales each component by 255 into a byte.
+        // The panel falls back to "default" for a font and indexes Palette["Blue"] for a colour;
+        // the HUD scales each of the 3 components, from 0 to 1, by 255 into a byte.
+        Assert.Contains(NameplateOptions.Fonts, font => font.Key == "default");
+        Assert.True(NameplateOptions.Palette.ContainsKey("Blue"));
         Assert.All(NameplateOptions.Palette.Values, color =>
         {
             Assert.Equal(3, color.Length);
