@@ -27,8 +27,8 @@ internal static class GameLauncher
     }
 
     /// <summary>
-    /// Starts one game per profile, signed in with the Steam account stored for it, and returns
-    /// the launcher pids in profile order. Every launch passes here, so the licence is checked here.
+    /// Starts one game per profile, naming the Steam account stored for it in SteamUser, and
+    /// returns the launcher pids in profile order. Every launch passes here, so the licence is checked here.
     /// </summary>
     public static int[] LaunchEpoch(string gamePath, GameProfile[] profiles, Dictionary<string, string> accounts)
     {
