@@ -79,7 +79,7 @@ internal static class CustomerLicense
         {
             if (File.Exists(CacheFile))
             {
-                var data = ProtectedData.Unprotect(await File.ReadAllBytesAsync(CacheFile).ConfigureAwait(false), null, DataProtectionScope.CurrentUser);
+                var data = ProtectedData.Unprotect(await File.ReadAllBytesAsync(CacheFile), null, DataProtectionScope.CurrentUser);
                 _cache = JsonSerializer.Deserialize<Cache>(data);
             }
             RefreshCache();
@@ -168,10 +168,8 @@ internal static class CustomerLicense
             {
                 Content = new StringContent(LicenseRequests.ValidationJson(_cache.Token, HardwareId, Version), Encoding.UTF8, "application/json")
             };
-            // ActivateLicense blocks the UI thread until it gets this gate, so nothing that holds the
-            // gate may resume on the UI thread.
-            using var response = await Http.SendAsync(request).ConfigureAwait(false);
-            var state = await ReadStateAsync(response).ConfigureAwait(false);
+            using var response = await Http.SendAsync(request);
+            var state = await ReadStateAsync(response);
             if (state.Valid)
             {
                 _state = state;
@@ -201,7 +199,7 @@ internal static class CustomerLicense
 
     private static async Task<LicenseCheckResult> ReadStateAsync(HttpResponseMessage response)
     {
-        var text = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
+        var text = await response.Content.ReadAsStringAsync();
         using var doc = JsonDocument.Parse(text);
         var root = doc.RootElement;
         if (!response.IsSuccessStatusCode || root.TryGetProperty("ok", out var ok) && ok.ValueKind == JsonValueKind.False)

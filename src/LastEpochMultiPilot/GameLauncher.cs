@@ -80,9 +80,10 @@ internal static class GameLauncher
     {
         StopProfileAccountTracking();
         accountTracking = new DispatcherTimer { Interval = TimeSpan.FromSeconds(5) };
-        accountTracking.Tick += (_, _) =>
+        void Track()
         {
-            // An exception must not escape the DispatcherTimer; the next tick tries again.
+            // An exception must not escape the DispatcherTimer or the caller; the next tick tries
+            // again.
             try
             {
                 TrackProfileAccounts(accounts, profiles);
@@ -91,9 +92,10 @@ internal static class GameLauncher
             {
                 CustomerLicense.LogError("account-tracking-failed", ex);
             }
-        };
+        }
+        accountTracking.Tick += (_, _) => Track();
         accountTracking.Start();
-        TrackProfileAccounts(accounts, profiles);
+        Track();
     }
 
     public static void StopProfileAccountTracking()
@@ -121,9 +123,9 @@ internal static class GameLauncher
             using var process = Process.GetProcessById(pid);
             process.Kill();
         }
-        catch (ArgumentException)
+        catch (Exception ex) when (ex is ArgumentException or InvalidOperationException or System.ComponentModel.Win32Exception)
         {
-            // The process has already exited.
+            // The process has already exited, or cannot be ended; the others are still closed.
         }
     }
 

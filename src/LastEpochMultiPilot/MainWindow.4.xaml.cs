@@ -68,6 +68,7 @@ public partial class MainWindow : Window
             SetActivity(AppText.StatusReady);
             // The session is re-initialized only after a successful activation.
             if (session is not null) await Guard(session.Initialize);
+            await Guard(AdoptRunningGames);
         }
     }
 

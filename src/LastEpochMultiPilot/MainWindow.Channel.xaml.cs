@@ -101,7 +101,8 @@ public partial class MainWindow
     /// </summary>
     private void PollChannels(long now)
     {
-        // Once the licence lapses no client is driven; AdoptRunningGames attaches them again.
+        // Once the licence lapses no client is driven; the next adoption (after an activation, a
+        // launch or a force close) attaches them again.
         if (!CustomerLicense.AllowsRuntime)
         {
             if (Slots.Any(slot => slot.Channel is not null)) ShutdownChannels();

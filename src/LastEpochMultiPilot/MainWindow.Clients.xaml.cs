@@ -20,7 +20,18 @@ public partial class MainWindow : Window
     private async Task StartClientsAsync()
     {
         var presence = new DispatcherTimer { Interval = TimeSpan.FromSeconds(5) };
-        presence.Tick += async (_, _) => await Guard(RefreshPresence);
+        // A failure shows in the status line only, so an action's error stays shown.
+        presence.Tick += async (_, _) =>
+        {
+            try
+            {
+                await RefreshPresence();
+            }
+            catch (Exception ex)
+            {
+                SetActivity(ex.Message);
+            }
+        };
         presence.Start();
         if (preferences.AccountTracking)
             GameLauncher.StartProfileAccountTracking(preferences.Accounts, Slots.Select(slot => (slot.Key, slot.ProfilePath)));

@@ -41,12 +41,20 @@ public partial class MainWindow : Window
     }
 
     /// <summary>
-    /// Runs the activation off the UI thread and waits for it, so its continuations never need the
-    /// blocked dispatcher. A refused key throws with the server's message.
+    /// The dialog waits for the activation, so a nested frame keeps the dispatcher running until it
+    /// ends: the licence's awaits, and a validation that holds its gate, resume on this thread. A
+    /// refused key throws with the server's message.
     /// </summary>
     private void ActivateLicense(string key)
     {
-        var result = Task.Run(() => CustomerLicense.ActivateAsync(key)).GetAwaiter().GetResult();
+        var activation = CustomerLicense.ActivateAsync(key);
+        if (!activation.IsCompleted)
+        {
+            var frame = new DispatcherFrame();
+            activation.ContinueWith(_ => frame.Continue = false, TaskScheduler.Default);
+            Dispatcher.PushFrame(frame);
+        }
+        var result = activation.GetAwaiter().GetResult();
         if (!result.Valid)
             throw new InvalidOperationException(result.Message);
     }

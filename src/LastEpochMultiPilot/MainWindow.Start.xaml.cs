@@ -24,6 +24,7 @@ public partial class MainWindow : Window
     /// </summary>
     private bool preview;
     private nint handle;
+    private Task customerServices = Task.CompletedTask;
     private readonly CustomerUpdates customerUpdates = new();
     private readonly LootNotificationAudio lootNotificationAudio = new();
     private readonly AutomaticLoot automaticLoot;
@@ -62,8 +63,16 @@ public partial class MainWindow : Window
             handle = new WindowInteropHelper(this).Handle;
             HwndSource.FromHwnd(handle).AddHook(Message);
             RegisterKeys();
-            StartFocusInput();
-            _ = StartCustomerServicesAsync();
+            // Without the input hooks the focus bindings do nothing, but the panel still opens.
+            try
+            {
+                StartFocusInput();
+            }
+            catch (System.ComponentModel.Win32Exception ex)
+            {
+                SetActivity(ex.Message);
+            }
+            customerServices = StartCustomerServicesAsync();
         };
         // The start check may close the window, which it can do once the window is loaded, not
         // while it is still being shown.
@@ -74,6 +83,9 @@ public partial class MainWindow : Window
             // The check closes the panel when an elevated copy takes over; nothing else starts then.
             if (!IsVisible) return;
             if (session is not null) await Guard(session.Initialize);
+            // Running clients are adopted once the cached licence is loaded, which opening their
+            // channels needs.
+            await Guard(() => customerServices);
             await Guard(StartClientsAsync);
         };
         Closed += OnClosedStopMonitor;
