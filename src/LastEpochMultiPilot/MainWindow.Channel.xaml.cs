@@ -208,6 +208,7 @@ public partial class MainWindow
         UpdateHoverAndDeathFocus(now);
         UpdateGameHud(now);
         UpdateBossMonitor(now);
+        RefreshSummaries();
     }
 
     private static Vector2 Position(ClientSlot slot) => new(slot.WorldX, slot.WorldZ);

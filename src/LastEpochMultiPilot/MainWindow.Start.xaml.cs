@@ -53,6 +53,7 @@ public partial class MainWindow : Window
         InitializeFocusUi();
         InitializeAssist();
         InitializeChannels();
+        RefreshSummaries();
         PreferencesSection.IsExpanded = diagnostics;
         if (standbySlot != 0)
             WindowState = WindowState.Minimized;
@@ -141,6 +142,19 @@ public partial class MainWindow : Window
         CheckUpdates.IsChecked = preferences.CheckUpdatesAtLaunch;
         AutomaticUpdates.IsChecked = preferences.AutomaticUpdates;
         AccountTracking.IsChecked = preferences.AccountTracking;
+    }
+
+    /// <summary>
+    /// The header's and sections' one-line summaries: the leader's input, the open sessions, the
+    /// follow state and what privacy mode shows. The poll keeps them current.
+    /// </summary>
+    private void RefreshSummaries()
+    {
+        MainInputSummary.Text = preferences.PhysicalController ? $"Slot 1: controller {preferences.ControllerIndex + 1}" : "Slot 1: game input";
+        var sessions = Slots.Count(slot => slot.Channel is not null);
+        SessionCount.Text = $"{sessions} {AppText.Caption(sessions == 1 ? AppText.CaptionUnit.Session : AppText.CaptionUnit.Sessions)}";
+        FollowSummary.Text = $"{AppText.Clients} {(following ? AppText.Synced : AppText.Ready)}";
+        PrivacyStatus.Text = preferences.PrivacyMode ? "Overlays show the aliases." : "Overlays show the character names.";
     }
 
     private static void SetRange(Slider slider, double minimum, double maximum)
