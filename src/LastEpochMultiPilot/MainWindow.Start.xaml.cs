@@ -54,6 +54,7 @@ public partial class MainWindow : Window
         InitializeAssist();
         InitializeChannels();
         RefreshSummaries();
+        _ = Guard(RestartControllers);
         PreferencesSection.IsExpanded = diagnostics;
         if (standbySlot != 0)
             WindowState = WindowState.Minimized;

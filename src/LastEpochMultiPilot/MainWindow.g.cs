@@ -186,6 +186,7 @@ namespace LastEpochMultiPilot {
             preferences.PhysicalController = MainPhysical.IsChecked.GetValueOrDefault();
             preferences.ControllerIndex = Math.Max(0, PhysicalSource.SelectedIndex);
             session?.SavePreferences();
+            await Guard(RestartControllers);
             if (preferences.PhysicalController) {
                 await Guard(CheckForRestartAsync);
             }
