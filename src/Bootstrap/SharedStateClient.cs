@@ -34,6 +34,10 @@ public sealed partial class SharedStateClient : IDisposable
         Health = new ChannelHealth(bridge.AckView);
         Privacy = new ChannelPrivacy(bridge);
         Shared.Write(8, slotNumber);
+        // A running game keeps the maps, so the last session's controller and mirror role are
+        // cleared: the poll and MirrorComposition set them for this slot.
+        Shared.Write(28, 0u);
+        WriteMirror(MirrorRole.None);
         bridge.WriteConfig(true);
     }
 
