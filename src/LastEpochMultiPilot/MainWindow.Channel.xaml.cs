@@ -106,6 +106,7 @@ public partial class MainWindow
         if (!CustomerLicense.AllowsRuntime)
         {
             if (Slots.Any(slot => slot.Channel is not null)) ShutdownChannels();
+            RefreshSummaries();
             return;
         }
         var leader = MirrorServer;
