@@ -25,6 +25,7 @@ sealed class LootHistoryWindow : GameHudWindow
     readonly Action finishEdit;
     readonly GameHudOptions options;
     ScreenArea area;
+    nint game;
     bool showingEdit;
     readonly Brush editBorder =
         new SolidColorBrush(Color.FromRgb(0xa6, 0x82, 0xe3));
@@ -174,7 +175,9 @@ sealed class LootHistoryWindow : GameHudWindow
 
     /// <summary>
     /// Converts a thumb drag into fractional bounds. The delta is scaled to pixels by
-    /// ContentPixelScale, then divided by the area size.
+    /// ContentPixelScale, then divided by the area size. A Thumb measures the delta from where
+    /// the drag began within the thumb, so the window moves with each one, which brings the
+    /// thumb back under the pointer and makes the next delta only the new movement.
     /// </summary>
     void ChangeBounds(
         double dx,
@@ -190,18 +193,18 @@ sealed class LootHistoryWindow : GameHudWindow
         if (resizing)
         {
             // The minimum is 220 scaled pixels as a fraction of the width. Example: 220 * 1.5 /
-            // 1920 = 0.171875. Math.Min caps it at 1 so the minimum never exceeds the maximum,
-            // which Math.Clamp rejects.
+            // 1920 = 0.171875. The maximum keeps the far edge inside the area, where the handle
+            // can follow the pointer; Math.Min caps the minimum at it, as Math.Clamp requires.
             options.LootWidth = Math.Clamp(
                 options.LootWidth +
                     (dx * factor / area.Width),
-                Math.Min(1, 220d * area.Scale / area.Width),
-                1);
+                Math.Min(1 - options.LootX, 220d * area.Scale / area.Width),
+                1 - options.LootX);
             options.LootHeight = Math.Clamp(
                 options.LootHeight +
                     (dy * factor / area.Height),
-                Math.Min(1, 110d * area.Scale / area.Height),
-                1);
+                Math.Min(1 - options.LootY, 110d * area.Scale / area.Height),
+                1 - options.LootY);
         }
         else
         {
@@ -210,6 +213,7 @@ sealed class LootHistoryWindow : GameHudWindow
             options.LootY += dy * factor / area.Height;
         }
         options.Normalize();
+        Update(game, area, 1, showingEdit);
     }
 
     /// <summary>
@@ -275,6 +279,7 @@ sealed class LootHistoryWindow : GameHudWindow
         bool edit)
     {
         area = value;
+        this.game = game;
         // The edit chrome changes only when the mode flips, not on every update.
         if (showingEdit != edit)
         {
