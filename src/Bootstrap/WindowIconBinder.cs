@@ -15,13 +15,9 @@ public static class WindowIconBinder
     /// Loaded once: an executable without an icon is not searched again for each window.
     /// </summary>
     private static readonly Lazy<ImageSource?> icon = new(LoadIcon);
-    private static bool registered;
 
     public static void RegisterIcon()
     {
-        if (registered)
-            return;
-        registered = true;
         EventManager.RegisterClassHandler(typeof(Window), FrameworkElement.LoadedEvent, new RoutedEventHandler(OnLoaded));
     }
 

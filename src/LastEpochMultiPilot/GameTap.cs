@@ -5,8 +5,10 @@ using System.Windows.Media;
 
 namespace LastEpochMultiPilot;
 
-// Keeps HUD windows out of the game's way: never activated, out of Alt+Tab, click-through unless
-// editing, left out of screen capture, and drawn at the DPI of the monitor they sit on.
+/// <summary>
+/// Keeps HUD windows out of the game's way: never activated, out of Alt+Tab, click-through unless
+/// editing, left out of screen capture, and drawn at the DPI of the monitor they sit on.
+/// </summary>
 internal static class GameTap
 {
     private const int GWL_EXSTYLE = -20;
@@ -24,10 +26,6 @@ internal static class GameTap
     /// </summary>
     internal static void Protect(nint hwnd, bool interactive)
     {
-        if (hwnd == IntPtr.Zero)
-        {
-            return;
-        }
         long current = GetWindowLongPtrW(hwnd, GWL_EXSTYLE).ToInt64();
         long style = current | WS_EX_NOACTIVATE | WS_EX_TOOLWINDOW;
         style = interactive ? style & ~WS_EX_TRANSPARENT : style | WS_EX_TRANSPARENT | WS_EX_LAYERED;
@@ -47,12 +45,8 @@ internal static class GameTap
     /// </summary>
     internal static void ApplyDpi(HwndSource source, FrameworkElement? root, double scaleX, double scaleY)
     {
-        if (root is null || source.CompositionTarget is null || scaleX <= 0 || scaleY <= 0)
-        {
-            return;
-        }
         Matrix device = source.CompositionTarget.TransformToDevice;
-        Scale(root, scaleX / device.M11, scaleY / device.M22);
+        Scale(root!, scaleX / device.M11, scaleY / device.M22);
     }
 
     /// <summary>
