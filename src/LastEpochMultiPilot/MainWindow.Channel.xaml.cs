@@ -280,16 +280,10 @@ public partial class MainWindow
 
     private void WarpKey_PreviewKeyDown(object sender, KeyEventArgs e)
     {
-        if (!capturingWarpKey) return;
-        e.Handled = true;
-        // With Alt held the key arrives as System; a modifier alone waits for the key it goes with.
-        var key = e.Key == Key.System ? e.SystemKey : e.Key;
-        if (key is Key.LeftCtrl or Key.RightCtrl or Key.LeftAlt or Key.RightAlt or Key.LeftShift or Key.RightShift
-            or Key.LWin or Key.RWin)
-            return;
+        if (!capturingWarpKey || !CaptureKey(e, out var binding)) return;
         // Escape ends the capture and keeps the stored key, as does a key that has no name; the key
         // is stored in the text ActionBinding.ParseKeyboard reads.
-        if (key != Key.Escape && new FocusCycleHook.InputBinding(FocusCycleInputKind.Keyboard, KeyInterop.VirtualKeyFromKey(key), (int)Keyboard.Modifiers).ToString() is { Length: > 0 } text)
+        if (binding?.ToString() is { Length: > 0 } text)
         {
             preferences.WarpKeyboard = text;
             session?.SavePreferences();
