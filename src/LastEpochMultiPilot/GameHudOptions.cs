@@ -34,8 +34,8 @@ public sealed class GameHudOptions
         LootSoundVolume = Clamp(LootSoundVolume, 0, 1, 0.65);
         LootLpSounds = Bootstrap.LootSoundCatalog.ResolveSelections(LootLpSounds);
         NonLpOpacity = Clamp(NonLpOpacity, 0, 1, 0.55);
-        // Any value other than the accepted ones, null included, falls back to the default.
-        ExaltedTierFilter = TierFilters.Contains(ExaltedTierFilter) ? ExaltedTierFilter : TierFilters[0];
+        // Any value other than the two accepted ones, null included, falls back to the default.
+        ExaltedTierFilter = ExaltedTierFilter == Resources.LookupData.aL() || ExaltedTierFilter == Resources.LookupData.al() ? ExaltedTierFilter : Resources.LookupData.ak();
         ExaltedMinimumAffixes = Math.Clamp(ExaltedMinimumAffixes, 1, 4);
         LootWidth = Clamp(LootWidth, 0.12, 1, 0.28);
         LootHeight = Clamp(LootHeight, 0.1, 1, 0.27);

@@ -300,7 +300,7 @@ public partial class MainWindow
         // Controllers restart only when the setting actually changed or when nothing is attached
         // yet.
         if (was == preferences.PhysicalController && attached) return;
-        await Guard(RestartControllers);
+        await RestartControllers();
     }
 
     private void Transitions_Changed(object sender, RoutedEventArgs e)
@@ -617,7 +617,8 @@ public partial class MainWindow
         }
         // The last focused game is preferred, then any slot with a game process. Either way, a
         // window must exist for that process.
-        var source = HudSource();
+        var source = Slots.FirstOrDefault(slot => slot.Number == lastFocusedGame && slot.GamePid > 0)
+            ?? Slots.FirstOrDefault(slot => slot.GamePid > 0);
         if (source is null || NativeWindows.FindWindowByProcess(source.GamePid, false) == IntPtr.Zero)
         {
             SetActivity(AppText.GameWindowRequired);
