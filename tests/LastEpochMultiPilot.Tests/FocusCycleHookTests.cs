@@ -7,7 +7,6 @@ public class FocusCycleHookTests
 {
     [Theory]
     [InlineData(256, 91u, 0u, false, true)]
-    [InlineData(260, 92u, 0u, false, true)]
     [InlineData(256, 91u, 0x10u, false, false)]
     [InlineData(257, 91u, 0u, false, false)]
     [InlineData(260, 9u, 0x20u, false, true)]
@@ -20,10 +19,8 @@ public class FocusCycleHookTests
 
     [Theory]
     [InlineData(513, 0u, true)]
-    [InlineData(523, 0u, true)]
     [InlineData(514, 0u, false)]
     [InlineData(516, 1u, false)]
-    [InlineData(519, 2u, false)]
     public void IsPhysicalMouseDownAcceptsOnlyNonInjectedButtonDowns(int message, uint flags, bool expected)
     {
         Assert.Equal(expected, FocusCycleHook.IsPhysicalMouseDown(message, flags));

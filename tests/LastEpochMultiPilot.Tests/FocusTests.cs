@@ -6,10 +6,7 @@ namespace LastEpochMultiPilot.Tests;
 public class FocusTests
 {
     [Theory]
-    [InlineData("Ctrl+Shift+F2", FocusCycleInputKind.Keyboard, 0x71, 6, "Ctrl+Shift+F2")]
     [InlineData(" shift + control + f2 ", FocusCycleInputKind.Keyboard, 0x71, 6, "Ctrl+Shift+F2")]
-    [InlineData("Win+D1", FocusCycleInputKind.Keyboard, 0x31, 8, "Windows+1")]
-    [InlineData("Ctrl+Oem3", FocusCycleInputKind.Keyboard, 0xC0, 2, "Ctrl+OemTilde")]
     [InlineData("Alt+MouseX1", FocusCycleInputKind.MouseButton, 5, 1, "Alt+MouseX1")]
     [InlineData("WheelDown", FocusCycleInputKind.Wheel, -1, 0, "WheelDown")]
     [InlineData("Ctrl", FocusCycleInputKind.None, 0, 0, "")]

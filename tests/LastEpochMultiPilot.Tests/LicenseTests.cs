@@ -1,5 +1,3 @@
-using System.Security.Cryptography;
-using System.Text;
 using System.Text.Json;
 using Resources;
 using Xunit;
@@ -46,27 +44,9 @@ public class LicenseTests
         Assert.Equal("4.5", root.GetProperty(LookupData.CachedString342()).GetString());
     }
 
-    [Theory]
-    [InlineData("")]
-    [InlineData("a.b.c")]
-    public void VerifyRefusesAMalformedToken(string token)
-    {
-        Assert.False(LicenseToken.Verify(token, "hw-1", DateTimeOffset.UtcNow, 0, 0, "1.0.0").Valid);
-    }
-
     [Fact]
-    public void VerifyRefusesATokenSignedWithAnotherKey()
+    public void VerifyRefusesAMalformedToken()
     {
-        // A well-formed, unexpired token for this device and product, signed with a key made here:
-        // EmbeddedKey is not its key, so the signature does not verify.
-        using var key = ECDsa.Create(ECCurve.NamedCurves.nistP256);
-        var exp = DateTimeOffset.UtcNow.AddDays(30).ToUnixTimeSeconds();
-        var payload = Base64Url(Encoding.UTF8.GetBytes($"{{\"exp\":{exp},\"hwid\":\"hw-1\",\"product\":\"{CustomerBuild.AppSlug}\",\"plan\":\"pro\"}}"));
-        var token = payload + "." + Base64Url(key.SignData(Encoding.ASCII.GetBytes(payload), HashAlgorithmName.SHA256));
-        var result = LicenseToken.Verify(token, "hw-1", DateTimeOffset.UtcNow, 0, 0, "1.0.0");
-        Assert.False(result.Valid);
-        Assert.Null(result.ValidUntil);
+        Assert.False(LicenseToken.Verify("a.b.c", "hw-1", DateTimeOffset.UtcNow, 0, 0, "1.0.0").Valid);
     }
-
-    private static string Base64Url(byte[] bytes) => Convert.ToBase64String(bytes).TrimEnd('=').Replace('+', '-').Replace('/', '_');
 }

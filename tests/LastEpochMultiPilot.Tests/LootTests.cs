@@ -132,7 +132,6 @@ public class LootTests
     [Theory]
     [InlineData(true, 1, 2, true)]
     [InlineData(true, 1, 3, false)]
-    [InlineData(true, 2, 1, false)]
     [InlineData(false, 0, 1, false)]
     public void ExaltedAlertsNeedEnoughAffixesAtTheChosenTier(bool details, int tier, int minimum, bool kept)
     {

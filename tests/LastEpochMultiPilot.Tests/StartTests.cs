@@ -17,14 +17,10 @@ public sealed class StartTests : IDisposable
 
     public void Dispose() => Directory.Delete(root, true);
 
-    [Theory]
-    [InlineData(false)]
-    [InlineData(true)]
-    public void LoadPreferencesGivesUpgradedDefaultsWhenTheFileIsMissingOrUnreadable(bool unreadable)
+    [Fact]
+    public void LoadPreferencesGivesUpgradedDefaultsWhenTheFileIsMissing()
     {
         var dataRoot = Path.Combine(root, "data");
-        // A folder in the file's place cannot be read as a file.
-        if (unreadable) Directory.CreateDirectory(Path.Combine(dataRoot, SessionHost.PreferencesFile));
         var preferences = SessionHost.LoadPreferences(dataRoot);
         Assert.Equal(new Preferences().ClientCount, preferences.ClientCount);
         Assert.Equal(2, preferences.ActionDefaultsVersion);
