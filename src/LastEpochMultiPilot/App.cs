@@ -34,6 +34,16 @@ public partial class App : Application
             {
                 // A normal start cannot open an elevated panel's lease: that panel is running.
             }
+            // A panel that closes for an elevated restart still holds the lease for a moment, so
+            // a start waits briefly for it; an abandoned lease is owned all the same.
+            try
+            {
+                createdNew = createdNew || writerLease?.WaitOne(TimeSpan.FromSeconds(3)) == true;
+            }
+            catch (AbandonedMutexException)
+            {
+                createdNew = true;
+            }
             if (!createdNew)
             {
                 // Matching by process name can find this process too, so its own id is excluded.

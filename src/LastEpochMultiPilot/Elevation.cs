@@ -25,7 +25,9 @@ internal static class Elevation
         {
             try
             {
-                Process.Start(new ProcessStartInfo(path) { UseShellExecute = true, Verb = "runas" })?.Dispose();
+                // The copy gets this panel's own switches (diagnostics, standby).
+                var arguments = Environment.GetCommandLineArgs().Skip(1);
+                Process.Start(new ProcessStartInfo(path, arguments) { UseShellExecute = true, Verb = "runas" })?.Dispose();
             }
             catch (Win32Exception)
             {

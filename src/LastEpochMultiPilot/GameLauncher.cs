@@ -29,6 +29,8 @@ internal static class GameLauncher
     /// <summary>
     /// Starts one game per profile, naming the Steam account stored for it in SteamUser, and
     /// returns the launcher pids in profile order. Every launch passes here, so the licence is checked here.
+    /// The launcher is cmd, whose start makes the game its child (see GameProcessLocator); cmd
+    /// exits once the game runs.
     /// </summary>
     public static int[] LaunchEpoch(string gamePath, GameProfile[] profiles, Dictionary<string, string> accounts)
     {
@@ -36,10 +38,9 @@ internal static class GameLauncher
         return profiles.Select(profile =>
         {
             Directory.CreateDirectory(profile.ProfilePath);
-            var start = new ProcessStartInfo(gamePath) { WorkingDirectory = Path.GetDirectoryName(gamePath)!, UseShellExecute = false };
             // Unity writes its player log where -logFile points, so each client logs into its own profile.
-            start.ArgumentList.Add("-logFile");
-            start.ArgumentList.Add(profile.LogPath);
+            var start = new ProcessStartInfo("cmd.exe", $"/c start \"\" \"{gamePath}\" -logFile \"{profile.LogPath}\"")
+                { WorkingDirectory = Path.GetDirectoryName(gamePath)!, UseShellExecute = false, CreateNoWindow = true };
             // Steam names the signed-in account to the games it starts in SteamUser; a client
             // started here gets its profile's account the same way.
             if (accounts.GetValueOrDefault(profile.Key) is { Length: > 0 } account)
@@ -229,19 +230,24 @@ internal static class GameProcessLocator
         try
         {
             var entry = new ProcessEntry { Size = (uint)Marshal.SizeOf<ProcessEntry>() };
+            var processes = new List<(uint, uint, string)>();
             for (var more = Process32First(snapshot, ref entry); more; more = Process32Next(snapshot, ref entry))
-            {
-                if (entry.ParentProcessId == parentPid)
-                    return (int)entry.ProcessId;
-            }
-
-            return 0;
+                processes.Add((entry.ProcessId, entry.ParentProcessId, entry.ExeFile));
+            return ChildOf(parentPid, processes);
         }
         finally
         {
             CloseHandle(snapshot);
         }
     }
+
+    /// <summary>
+    /// The first child of the launcher in (pid, parent pid, file) entries, or zero. The console
+    /// host that Windows gives the launcher is its child too, but is not the game.
+    /// </summary>
+    internal static int ChildOf(int parentPid, IEnumerable<(uint Pid, uint Parent, string File)> processes) =>
+        (int)processes.FirstOrDefault(process => process.Parent == parentPid
+            && !process.File.Equals("conhost.exe", StringComparison.OrdinalIgnoreCase)).Pid;
 
     /// <summary>
     /// PROCESSENTRY32W.

@@ -204,6 +204,12 @@ public partial class MainWindow
             slot.ControllerStatus = !channel.Health.Attached(now) ? AppText.NotConnectedYet
                 : !channel.Attached || channel.Polls == 0 ? AppText.IsNotAcceptingChanges
                 : slot == leader && physical ? $"Controller {preferences.ControllerIndex + 1}" : "Connected.";
+            slot.AssistStatus = preferences.CombatFor(slot.Number).Enabled ? "Combat assist on." : "Combat assist off.";
+            slot.FlaskStatus = preferences.FlasksFor(slot.Number).AutoUse ? "Flasks used automatically." : "Flasks used by hand.";
+            slot.LootStatus = !preferences.AutomaticLoot ? "Automatic loot off."
+                : channel.Loot.Ready(now) ? "Automatic loot ready." : "Automatic loot not ready.";
+            slot.RecoveryStatus = channel.Dead ? (flags.HasFlag(ChannelFlags.Respawn) ? "Respawning." : "Dead.")
+                : autoReviveWarpOwned.Contains(slot.Number) || reviveWarp.Contains(slot.Number) ? "Warping back after a revive." : "Alive.";
         }
         UpdateHoverAndDeathFocus(now);
         UpdateGameHud(now);

@@ -208,6 +208,9 @@ public partial class MainWindow : Window
             target.Busy = true;
             try
             {
+                // A slot whose game has exited is freed first, so the new game gets its own channel.
+                if (target.GamePid > 0 && !target.Running)
+                    ReleaseClient(target);
                 await Owner.session!.LaunchGame(target);
                 if (target.Owned && target.Channel is null)
                 {

@@ -31,7 +31,10 @@ internal static class SupportLogBundle
         {
             var relative = Path.GetRelativePath(root, file);
             var name = relative.StartsWith("..") || Path.IsPathRooted(relative) ? Path.GetFileName(file) : relative;
-            zip.CreateEntryFromFile(file, name.Replace('\\', '/'));
+            // A running game holds its log open for writing, so the file is read sharing both.
+            using var source = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete);
+            using var entry = zip.CreateEntry(name.Replace('\\', '/')).Open();
+            source.CopyTo(entry);
         }
 
         using var writer = new StreamWriter(zip.CreateEntry(ContextEntry).Open());
