@@ -6,6 +6,7 @@ using System.Security.Principal;
 using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
+using Application = System.Windows.Application;
 using LookupData = Resources.LookupData;
 
 namespace LastEpochMultiPilot;

@@ -2,6 +2,7 @@ using System.Windows;
 using System.Windows.Interop;
 using System.Windows.Media;
 using Bootstrap;
+using Brushes = System.Windows.Media.Brushes;
 
 namespace LastEpochMultiPilot;
 

@@ -1,6 +1,8 @@
 using System.Windows.Media;
 using System.Text.Json.Serialization;
 using Resources;
+using Color = System.Windows.Media.Color;
+using ColorConverter = System.Windows.Media.ColorConverter;
 
 namespace LastEpochMultiPilot;
 

@@ -6,6 +6,9 @@ using System.Windows.Media.Animation;
 using System.Windows.Media.Effects;
 using Bootstrap;
 using Resources;
+using Brush = System.Windows.Media.Brush;
+using Brushes = System.Windows.Media.Brushes;
+using Color = System.Windows.Media.Color;
 
 namespace LastEpochMultiPilot;
 

@@ -4,6 +4,10 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Media;
 using Bootstrap;
 using Resources;
+using Brush = System.Windows.Media.Brush;
+using Brushes = System.Windows.Media.Brushes;
+using Button = System.Windows.Controls.Button;
+using Color = System.Windows.Media.Color;
 
 namespace LastEpochMultiPilot;
 

@@ -13,6 +13,13 @@ using System.Threading.Tasks;
 using System.Windows.Media.Imaging;
 using LastEpochMultiPilot.Core;
 using Velopack;
+using Brushes = System.Windows.Media.Brushes;
+using Button = System.Windows.Controls.Button;
+using Color = System.Windows.Media.Color;
+using Image = System.Windows.Controls.Image;
+using MessageBox = System.Windows.MessageBox;
+using Orientation = System.Windows.Controls.Orientation;
+using TextBox = System.Windows.Controls.TextBox;
 
 namespace LastEpochMultiPilot;
 

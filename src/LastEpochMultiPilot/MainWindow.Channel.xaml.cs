@@ -12,6 +12,7 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using Bootstrap;
 using LastEpochMultiPilot.Core;
+using Binding = System.Windows.Data.Binding;
 using CheckBox = System.Windows.Controls.CheckBox;
 using ComboBox = System.Windows.Controls.ComboBox;
 using KeyEventArgs = System.Windows.Input.KeyEventArgs;

@@ -7,6 +7,11 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Data;
 using Bootstrap;
 using LastEpochMultiPilot.Core;
+using Binding = System.Windows.Data.Binding;
+using CheckBox = System.Windows.Controls.CheckBox;
+using ComboBox = System.Windows.Controls.ComboBox;
+using Orientation = System.Windows.Controls.Orientation;
+using TextBox = System.Windows.Controls.TextBox;
 
 namespace LastEpochMultiPilot;
 

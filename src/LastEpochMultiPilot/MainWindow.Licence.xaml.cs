@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
+using Button = System.Windows.Controls.Button;
 
 namespace LastEpochMultiPilot;
 

@@ -8,9 +8,11 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Data;
 using Bootstrap;
 using LastEpochMultiPilot.Core;
+using Binding = System.Windows.Data.Binding;
 using Button = System.Windows.Controls.Button;
 using CheckBox = System.Windows.Controls.CheckBox;
 using ComboBox = System.Windows.Controls.ComboBox;
+using Panel = System.Windows.Controls.Panel;
 
 namespace LastEpochMultiPilot;
 

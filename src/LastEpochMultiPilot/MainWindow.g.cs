@@ -7,6 +7,7 @@ using System.Windows.Controls;
 using System.Windows.Threading;
 using Bootstrap;
 using Resources;
+using Button = System.Windows.Controls.Button;
 
 namespace LastEpochMultiPilot {
     public partial class MainWindow : System.Windows.Window {
