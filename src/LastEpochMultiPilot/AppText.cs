@@ -43,6 +43,10 @@ public static class AppText
     public const string GameWindowRequired = "A running game window is required.";
     public const string EditLootOverlay = "Edit loot overlay";
     public const string LootOverlayEditOnly = "Drag or resize the loot overlay in the game window, then press Done.";
+    /// <summary>
+    /// Asked on close with the Ask close behaviour; the answers are Yes, No and Cancel.
+    /// </summary>
+    public const string CloseOrTray = "Close the panel? Yes closes it, No keeps it running in the notification area.";
 
     public const string ActivateLicense = "Activate license";
     public const string Cancel = "Cancel";

@@ -17,6 +17,7 @@ namespace LastEpochMultiPilot
         {
             session?.SavePreferences();
             customerUpdates.zy();
+            exiting = true;
             Close();
             return Task.CompletedTask;
         }

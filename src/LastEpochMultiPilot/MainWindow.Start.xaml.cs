@@ -23,6 +23,15 @@ public partial class MainWindow : Window
     /// A hidden preview panel: no hotkeys, no input hook, no licence services.
     /// </summary>
     private bool preview;
+    /// <summary>
+    /// Set before a close the program makes itself (applying an update, the elevated copy taking
+    /// over), which OnClosing lets pass unasked.
+    /// </summary>
+    private bool exiting;
+    /// <summary>
+    /// The notification area icon of a panel hidden on close; made at the first hide.
+    /// </summary>
+    private System.Windows.Forms.NotifyIcon? tray;
     private nint handle;
     private Task customerServices = Task.CompletedTask;
     private readonly CustomerUpdates customerUpdates = new();
@@ -98,6 +107,7 @@ public partial class MainWindow : Window
             focusCycleInput?.Dispose();
             ShutdownChannels();
             session?.SavePreferences();
+            tray?.Dispose();
             // Applies a downloaded update, if any, however the panel closes.
             customerUpdates.zy(false);
         };

@@ -288,6 +288,35 @@ public partial class MainWindow
         else if (updateCheck?.IsCompleted != false) RefreshUpdateButtons();
     }
 
+    /// <summary>
+    /// Closes the program makes itself, a preview's and a restart's (App.RestartRequested) pass.
+    /// Otherwise MinimizeToTray hides the panel to the notification area, and Ask lets the user
+    /// close it (Yes), hide it there (No) or keep it open.
+    /// </summary>
+    protected override void OnClosing(System.ComponentModel.CancelEventArgs e)
+    {
+        base.OnClosing(e);
+        if (preview || exiting || App.RestartRequested) return;
+        var answer = preferences.CloseBehavior == CloseAction.MinimizeToTray ? MessageBoxResult.No
+            : MessageBox.Show(this, AppText.CloseOrTray, AppText.ProductName, MessageBoxButton.YesNoCancel, MessageBoxImage.Question);
+        if (answer == MessageBoxResult.Yes) return;
+        e.Cancel = true;
+        if (answer != MessageBoxResult.No) return;
+        if (tray is null)
+        {
+            // The icon is the executable's own, and a click on it brings the panel back.
+            tray = new() { Icon = System.Drawing.Icon.ExtractAssociatedIcon(Environment.ProcessPath!), Text = AppText.ProductName };
+            tray.Click += (_, _) =>
+            {
+                tray.Visible = false;
+                Show();
+                Activate();
+            };
+        }
+        tray.Visible = true;
+        Hide();
+    }
+
     private async void Physical_Changed(object sender, RoutedEventArgs e)
     {
         if (!ready) return;
@@ -319,7 +348,10 @@ public partial class MainWindow
             MessageBox.Show("Windows 11 is required.", AppText.ProductName, MessageBoxButton.OK,
                 MessageBoxImage.Warning);
         if (!await Elevation.EnsureEditor())
+        {
+            exiting = true;
             Close();
+        }
     }
 
     private async void Mirror_Changed(object sender, RoutedEventArgs e)
