@@ -3,8 +3,8 @@ using Velopack;
 namespace LastEpochMultiPilot;
 
 /// <summary>
-/// Velopack updates from CustomerBuild.UpdatesUrl. A() checks and downloads; the downloaded
-/// release is applied by zy() when the panel closes.
+/// Velopack updates from CustomerBuild.UpdatesUrl. A() checks and downloads; zy() applies the
+/// downloaded release, from the update button or, with automatic updates on, when the panel closes.
 /// </summary>
 internal sealed class CustomerUpdates
 {
@@ -15,7 +15,7 @@ internal sealed class CustomerUpdates
 
     public string Message { get; private set; } = "";
 
-    public async Task A()
+    public async Task A(bool installOnClose)
     {
         // A copy that was not installed by Velopack (for example a build run from source) cannot
         // update itself.
@@ -34,7 +34,8 @@ internal sealed class CustomerUpdates
 
         await manager.DownloadUpdatesAsync(update);
         pending = update.TargetFullRelease;
-        Message = $"Version {pending.Version} is ready and installs when the app closes.";
+        Message = $"Version {pending.Version} is ready and installs "
+            + (installOnClose ? "when the app closes." : "with the update button.");
     }
 
     /// <summary>

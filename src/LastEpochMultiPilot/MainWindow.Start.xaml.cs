@@ -108,8 +108,13 @@ public partial class MainWindow : Window
             ShutdownChannels();
             session?.SavePreferences();
             tray?.Dispose();
-            // Applies a downloaded update, if any, however the panel closes.
-            customerUpdates.zy(false);
+            // With automatic updates on, a downloaded update installs however the panel closes; a
+            // restart the panel asked for is then Velopack's, after the update, not OnExit's.
+            if (preferences.AutomaticUpdates && customerUpdates.Ready)
+            {
+                customerUpdates.zy(App.RestartRequested);
+                App.RestartRequested = false;
+            }
         };
         ready = true;
     }
