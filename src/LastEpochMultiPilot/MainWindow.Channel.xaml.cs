@@ -193,6 +193,9 @@ public partial class MainWindow
                 }
                 if (following && preferences.AutoRespawn) flags |= ChannelFlags.Respawn;
                 if (channel.Mirror == MirrorRole.Client) channel.WritePad(mirrored);
+                // Auto transitions warp a follower in another zone to the leader; StartWarp keeps
+                // a warp already running, so one starts only once that one has ended.
+                if (driven && preferences.AutoTransitions && slot.Zone != leader!.Zone) StartWarp(slot, now, false);
                 var warping = leader is not null && warps.ContainsKey(slot.Number);
                 channel.WriteWarp(warping ? Position(leader!) : null, warping ? leader!.Zone : 0);
                 slot.FollowStatus = !driven ? "Not following." : warping ? "Warping to slot 1."
