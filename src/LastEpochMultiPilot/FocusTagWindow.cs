@@ -2,6 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using Bootstrap;
+using LastEpochMultiPilot.Core;
 using Color = System.Windows.Media.Color;
 using FontFamily = System.Windows.Media.FontFamily;
 using HorizontalAlignment = System.Windows.HorizontalAlignment;
@@ -38,9 +39,17 @@ internal sealed class FocusTagWindow : GameHudWindow
         Content = card;
     }
 
-    internal void Update(nint game, ScreenArea area, string player, Color color, double opacity)
+    internal void Update(nint game, ScreenArea area, string player, Color color, NameplateOptions nameplates, double opacity)
     {
         text.Text = player + global::Resources.LookupData.TextEntry827();
+        // The nameplate font, where "default" keeps the tag's own, and the nameplate size, which
+        // scales the text and the tag around it.
+        var font = nameplates.Font == "default" ? global::Resources.LookupData.TextEntry826() : nameplates.Font;
+        if (text.FontFamily.Source != font)
+        {
+            text.FontFamily = new FontFamily(font);
+        }
+        text.FontSize = 27 * nameplates.Scale;
         // A new brush is created only when the colour actually changes.
         if (text.Foreground is not SolidColorBrush current || current.Color != color)
         {
@@ -48,8 +57,8 @@ internal sealed class FocusTagWindow : GameHudWindow
         }
         // The 620 DIP width is converted to pixels and kept 8 px inside each side. At scale 1.5 in
         // an 800 px client, 930 becomes 784 and the tag starts at x + 8.
-        int width = Math.Min((int)(620 * area.Scale), Math.Max(1, area.Width - 16));
-        int height = Math.Min((int)(66 * area.Scale), area.Height);
+        int width = Math.Min((int)(620 * area.Scale * nameplates.Scale), Math.Max(1, area.Width - 16));
+        int height = Math.Min((int)(66 * area.Scale * nameplates.Scale), area.Height);
         // The 22 DIP top gap shrinks as needed so the tag never runs past the bottom of the client
         // area.
         Display(game, area.X + (area.Width - width) / 2,

@@ -58,7 +58,9 @@ public partial class MainWindow
         {
             // The game closing its window closes the owned HUD too, so a closed one is replaced.
             if (activePlayerTag is null || activePlayerTag.WasClosed) activePlayerTag = new FocusTagWindow();
-            activePlayerTag.Update(tagGame, tagArea, HudPlayerName(focusTagPlayer), HudPlayerColor(focusTagPlayer), tagOpacity);
+            // Nameplates off keep the tag's own font and size, as they keep its colour Blue.
+            activePlayerTag.Update(tagGame, tagArea, HudPlayerName(focusTagPlayer), HudPlayerColor(focusTagPlayer),
+                preferences.Nameplates.Enabled ? preferences.Nameplates : new(), tagOpacity);
         }
         else activePlayerTag?.Conceal();
 
