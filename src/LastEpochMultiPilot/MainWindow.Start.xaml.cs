@@ -23,6 +23,15 @@ public partial class MainWindow : Window
     /// A hidden preview panel: no hotkeys, no input hook, no licence services.
     /// </summary>
     private bool preview;
+    /// <summary>
+    /// Set before a close the program makes itself (applying an update, the elevated copy taking
+    /// over), which OnClosing lets pass unasked.
+    /// </summary>
+    private bool exiting;
+    /// <summary>
+    /// The notification area icon of a panel hidden on close; made at the first hide.
+    /// </summary>
+    private System.Windows.Forms.NotifyIcon? tray;
     private nint handle;
     private Task customerServices = Task.CompletedTask;
     private readonly CustomerUpdates customerUpdates = new();
@@ -99,8 +108,14 @@ public partial class MainWindow : Window
             focusCycleInput?.Dispose();
             ShutdownChannels();
             session?.SavePreferences();
-            // Applies a downloaded update, if any, however the panel closes.
-            customerUpdates.zy(false);
+            tray?.Dispose();
+            // With automatic updates on, a downloaded update installs however the panel closes; a
+            // restart the panel asked for is then Velopack's, after the update, not OnExit's.
+            if (preferences.AutomaticUpdates && customerUpdates.Ready)
+            {
+                customerUpdates.zy(App.RestartRequested);
+                App.RestartRequested = false;
+            }
         };
         ready = true;
     }

@@ -7,6 +7,7 @@ using System.Windows.Controls;
 using System.Windows.Threading;
 using Bootstrap;
 using Resources;
+using Button = System.Windows.Controls.Button;
 
 namespace LastEpochMultiPilot {
     public partial class MainWindow : System.Windows.Window {
@@ -77,7 +78,7 @@ namespace LastEpochMultiPilot {
         private async Task CheckCustomerUpdatesAsync(bool showMessages) {
             updateAction.IsEnabled = false;
             try {
-                await customerUpdates.A();
+                await customerUpdates.A(preferences.AutomaticUpdates);
                 RefreshLicenseUi();
                 if (showMessages || customerUpdates.Ready) {
                     SetActivity(customerUpdates.Message);
