@@ -28,9 +28,9 @@ internal static class GameLauncher
 
     /// <summary>
     /// Starts one game per profile, naming the Steam account stored for it in SteamUser, and
-    /// returns the launcher pids in profile order. Every launch passes here, so the licence is checked here.
-    /// The launcher is cmd, whose start makes the game its child (see GameProcessLocator); cmd
-    /// exits once the game runs.
+    /// returns the launcher pids in profile order. Every launch passes here, so the license is
+    /// checked here. The launcher is cmd, whose start makes the game its child (see
+    /// GameProcessLocator); cmd exits once the game runs.
     /// </summary>
     public static int[] LaunchEpoch(string gamePath, GameProfile[] profiles, Dictionary<string, string> accounts)
     {
@@ -38,7 +38,8 @@ internal static class GameLauncher
         return profiles.Select(profile =>
         {
             Directory.CreateDirectory(profile.ProfilePath);
-            // Unity writes its player log where -logFile points, so each client logs into its own profile.
+            // Unity writes its player log where -logFile points, so each client logs into its own
+            // profile.
             var start = new ProcessStartInfo("cmd.exe", $"/c start \"\" \"{gamePath}\" -logFile \"{profile.LogPath}\"")
                 { WorkingDirectory = Path.GetDirectoryName(gamePath)!, UseShellExecute = false, CreateNoWindow = true };
             // Steam names the signed-in account to the games it starts in SteamUser; a client
@@ -53,7 +54,7 @@ internal static class GameLauncher
     /// <summary>
     /// Zero when the process cannot be opened. The handle can be queried and waited on.
     /// </summary>
-    public static nint OpenProcess(int pid) => OpenProcess(ProcessQueryLimitedInformation | Synchronize, false, pid);
+    public static nint OpenProcess(int pid) => Bootstrap.NativeWindows.OpenProcess(ProcessQueryLimitedInformation | Synchronize, false, pid);
 
     public static void TrackProfileAccounts(Dictionary<string, string> accounts, IEnumerable<(string Key, string ProfilePath)> profiles) =>
         TrackProfileAccounts(accounts, profiles, SteamAccount());
@@ -185,9 +186,6 @@ internal static class GameLauncher
 
         return ids;
     }
-
-    [DllImport("kernel32.dll", SetLastError = true)]
-    private static extern nint OpenProcess(uint access, bool inheritHandle, int processId);
 }
 
 /// <summary>
@@ -237,7 +235,7 @@ internal static class GameProcessLocator
         }
         finally
         {
-            CloseHandle(snapshot);
+            Bootstrap.NativeWindows.CloseHandle(snapshot);
         }
     }
 
@@ -276,7 +274,4 @@ internal static class GameProcessLocator
 
     [DllImport("kernel32.dll", EntryPoint = "Process32NextW", CharSet = CharSet.Unicode)]
     private static extern bool Process32Next(nint snapshot, ref ProcessEntry entry);
-
-    [DllImport("kernel32.dll")]
-    private static extern bool CloseHandle(nint handle);
 }

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Runtime.InteropServices;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Threading;
@@ -56,7 +55,7 @@ public partial class MainWindow : Window
             if (free is null) break;
             var process = GameLauncher.OpenProcess(pid);
             if (process == nint.Zero) continue;
-            // AttachClient reads GamePid; a slot whose channel cannot open (no licence) is freed
+            // AttachClient reads GamePid; a slot whose channel cannot open (no license) is freed
             // again, and the other games are still adopted.
             free.GamePid = pid;
             try
@@ -87,7 +86,7 @@ public partial class MainWindow : Window
             var pid = GameLauncher.SteamProcessId();
             return (pid, pid > 0 ? GameLauncher.SteamAccount() : null);
         });
-        var steamCreated = CreationStamp(steamPid);
+        var steamCreated = NativeWindows.ProcessCreated(GameLauncher.OpenProcess(steamPid));
         foreach (var slot in Slots)
         {
             var account = preferences.Accounts.GetValueOrDefault(slot.Key);
@@ -108,19 +107,6 @@ public partial class MainWindow : Window
     }
 
     /// <summary>
-    /// The creation FILETIME of the process, the stamp IsProcessAlive compares; zero when it
-    /// cannot be read.
-    /// </summary>
-    private static long CreationStamp(int pid)
-    {
-        var process = GameLauncher.OpenProcess(pid);
-        if (process == nint.Zero) return 0;
-        GetProcessTimes(process, out var created, out _, out _, out _);
-        CloseHandle(process);
-        return created;
-    }
-
-    /// <summary>
     /// Closes the slot's channel and frees it for another game.
     /// </summary>
     private static void ReleaseClient(ClientSlot slot)
@@ -137,9 +123,7 @@ public partial class MainWindow : Window
     /// </summary>
     private void AttachClient(ClientSlot slot, nint processHandle)
     {
-        if (GetProcessTimes(processHandle, out var created, out _, out _, out _))
-            slot.GameCreated = created;
-        CloseHandle(processHandle);
+        slot.GameCreated = NativeWindows.ProcessCreated(processHandle);
         slot.Channel?.Dispose();
         slot.Channel = new SharedStateClient(slot.Number, slot.GamePid);
         WriteAssist(slot);
@@ -160,12 +144,6 @@ public partial class MainWindow : Window
         }
     }
 
-    [DllImport("kernel32.dll", SetLastError = true)]
-    private static extern bool GetProcessTimes(nint process, out long creation, out long exit, out long kernel, out long user);
-
-    [DllImport("kernel32.dll", SetLastError = true)]
-    private static extern bool CloseHandle(nint handle);
-
     /// <summary>
     /// Closure of OnForceKillClick: closes the slot's game and frees the slot.
     /// </summary>
@@ -180,8 +158,8 @@ public partial class MainWindow : Window
             target.Busy = true;
             try
             {
-                // Only the game with the slot's creation time is closed, never a process that reused
-                // its pid.
+                // Only the game with the slot's creation time is closed, never a process that
+                // reused its pid.
                 if (target.Running)
                     await Task.Run(() => GameLauncher.CloseProcess(target.GamePid));
                 ReleaseClient(target);
@@ -208,7 +186,8 @@ public partial class MainWindow : Window
             target.Busy = true;
             try
             {
-                // A slot whose game has exited is freed first, so the new game gets its own channel.
+                // A slot whose game has exited is freed first, so the new game gets its own
+                // channel.
                 if (target.GamePid > 0 && !target.Running)
                     ReleaseClient(target);
                 await Owner.session!.LaunchGame(target);
