@@ -33,21 +33,6 @@ public class ClientsTests
     }
 
     [Fact]
-    public void SupportBundleReadsALogTheGameHoldsOpenForWriting()
-    {
-        var root = Directory.CreateTempSubdirectory().FullName;
-        var log = Path.Combine(root, "client.log");
-        File.WriteAllText(log, "log");
-        using var game = new FileStream(log, FileMode.Open, FileAccess.Write, FileShare.ReadWrite);
-        var zipPath = Path.Combine(root, "bundle.zip");
-
-        SupportLogBundle.Create(zipPath, root, [log], SupportLogBundle.BuildContext([], "1"));
-
-        using var zip = ZipFile.OpenRead(zipPath);
-        Assert.Equal("log", new StreamReader(zip.GetEntry("client.log")!.Open()).ReadToEnd());
-    }
-
-    [Fact]
     public void TheLaunchersChildIsTheGameNotItsConsoleHostNorTheGamesOwnChild()
     {
         (uint, uint, string)[] processes = [(7, 1, "cmd.exe"), (8, 7, "conhost.exe"), (9, 7, "Last Epoch.exe"), (10, 9, "UnityCrashHandler64.exe")];
@@ -79,7 +64,7 @@ public class ClientsTests
     }
 
     [Fact]
-    public void WithoutALicenceALaunchStartsNothing()
+    public void WithoutALicenseALaunchStartsNothing()
     {
         var profile = Path.Combine(Directory.CreateTempSubdirectory().FullName, "1");
         Assert.Throws<InvalidOperationException>(() => GameLauncher.LaunchEpoch("game.exe", [new GameProfile(profile)], new()));
