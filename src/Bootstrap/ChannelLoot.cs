@@ -12,7 +12,8 @@ namespace Bootstrap;
 ///   1032 uint   selected types, bit n for LootCategory n
 ///   1036 float  farthest loot distance
 ///   1040 int    minimum gold
-///   1044 uint   1 PickUpVisible, 2 FinishCombat, 4 ReturnAfterLoot, 8 IndependentLoot, 16 HighlightLoot
+///   1044 uint   1 PickUpVisible, 2 FinishCombat, 4 ReturnAfterLoot, 8 IndependentLoot,
+///               16 HighlightLoot
 ///   1048 uint   1 while automatic loot backs off before a focus move
 ///   1052 int    direction of the focus move to resume in (1 next, -1 previous, 0 none)
 ///   1056 ulong  tick of the last back-off or resume

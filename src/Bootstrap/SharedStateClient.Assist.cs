@@ -10,8 +10,8 @@ namespace Bootstrap;
 ///   2048 ulong  tick stamp, written last; the game reads the block again when it changes
 ///   2056 uint   combat: 1 Enabled, 2 PreferBehind, 4 AvoidDanger
 ///   2060 float  combat radius
-///   2064 5 x 16 skills by slot (slot 1 first): uint flags (1 Enabled, 2 ManaPercent, 4 FromBehind),
-///               float range, int cooldown in milliseconds, float minimum mana
+///   2064 5 x 16 skills by slot (slot 1 first): uint flags (1 Enabled, 2 ManaPercent,
+///               4 FromBehind), float range, int cooldown in milliseconds, float minimum mana
 ///   2144 uint   interactions: 1 Enabled, 2 Run, 4 AfterCombat, 8 Chests, 16 Npcs, 32 Quests,
 ///               64 Shrines, 128 Nemesis
 ///   2148 float  interaction distance

@@ -19,7 +19,7 @@ public sealed partial class SharedStateClient : IDisposable
     readonly int gamePid;
 
     /// <summary>
-    /// Every client the panel drives is driven through its channel, so the licence is checked
+    /// Every client the panel drives is driven through its channel, so the license is checked
     /// here, before the maps are made.
     /// </summary>
     public SharedStateClient(int slotNumber, int gamePid) : this(Open(gamePid), slotNumber, gamePid)

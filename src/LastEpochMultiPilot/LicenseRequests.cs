@@ -9,7 +9,7 @@ namespace LastEpochMultiPilot;
 
 static class LicenseRequests {
 	/// <summary>
-	/// The licence service's validation endpoint, under the build's API base.
+	/// The license service's validation endpoint, under the build's API base.
 	/// </summary>
 	internal static string ValidationUrl => CustomerBuild.ApiBaseUrl + "/license/validate";
 	/// <summary>

@@ -27,7 +27,7 @@ static class LicenseToken {
 	/// P-256/SHA-256 over the first part's characters. EmbeddedKey is the base64 public key
 	/// (SubjectPublicKeyInfo); a key that cannot be imported fails every token. Expiry is judged
 	/// against the latest of now and the last checked or observed times, so turning the clock back
-	/// does not revive an expired licence.
+	/// does not revive an expired license.
 	/// </summary>
 	internal static LicenseCheckResult Verify(string token, string hardwareId, DateTimeOffset now, long lastChecked, long lastObserved, string version) {
 		try {
@@ -47,7 +47,7 @@ static class LicenseToken {
 			var gift = payload.TryGetProperty("gift", out var value) && value.ValueKind is JsonValueKind.True;
 			return new(true, "License is valid.", GetStringProperty(payload, "plan"), until, until, gift, product);
 		} catch(Exception ex) when(ex is FormatException or CryptographicException or JsonException or ArgumentException or OverflowException or InvalidOperationException) {
-			// Never throws: an unreadable token or key is an invalid licence.
+			// Never throws: an unreadable token or key is an invalid license.
 			return new(false, "License token could not be verified.");
 		}
 	}

@@ -128,8 +128,9 @@ public sealed class ChaseTypeRow : Observable
 public sealed record UniqueCatalogEntry(ushort Id, string Name)
 {
     /// <summary>
-    /// A blank search lists the targets. Otherwise the first 50 catalog entries whose names hold the
-    /// text, ignoring case, are listed by name, each as its target row when it is already targeted.
+    /// A blank search lists the targets. Otherwise the first 50 catalog entries whose names hold
+    /// the text, ignoring case, are listed by name, each as its target row when it is already
+    /// targeted.
     /// </summary>
     public static IReadOnlyList<object> Search(IEnumerable<UniqueCatalogEntry> catalog, string text, IReadOnlyList<UniqueTargetRow> targets) =>
         string.IsNullOrWhiteSpace(text) ? targets.ToArray<object>()

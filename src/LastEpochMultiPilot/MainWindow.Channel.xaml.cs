@@ -88,7 +88,16 @@ public partial class MainWindow
                 SetActivity(ex.Message);
                 // A failed tick leaves every client idle, so none keeps the last move it was sent.
                 foreach (var slot in Slots)
-                    try { NeutralFocusClient(slot); } catch { }
+                {
+                    // A channel that fails here too is skipped, so the other clients still go idle.
+                    try
+                    {
+                        NeutralFocusClient(slot);
+                    }
+                    catch
+                    {
+                    }
+                }
             }
         };
         channelPoll.Start();
@@ -102,7 +111,7 @@ public partial class MainWindow
     /// </summary>
     private void PollChannels(long now)
     {
-        // Once the licence lapses no client is driven; the next adoption (after an activation, a
+        // Once the license lapses no client is driven; the next adoption (after an activation, a
         // launch or a force close) attaches them again.
         if (!CustomerLicense.AllowsRuntime)
         {
@@ -119,7 +128,8 @@ public partial class MainWindow
             if (slot != leader && channel.Dead) seenDead.Add(slot.Number);
             else if (seenDead.Remove(slot.Number) && following && preferences.WarpAfterRespawn) reviveWarp.Add(slot.Number);
         }
-        // A channel opened since the controllers were last attached gets its controller and mirror role.
+        // A channel opened since the controllers were last attached gets its controller and
+        // mirror role.
         if (Slots.Any(slot => slot.Channel is { ControllerAttached: false })) _ = Guard(RestartControllers);
 
         var physical = false;

@@ -20,8 +20,8 @@ public partial class MainWindow : Window
     private Task? updateCheck;
 
     /// <summary>
-    /// Shows the licence state, its plan and the date it holds until in the header. The activate
-    /// button is offered only while the licence does not allow the program to drive the clients.
+    /// Shows the license state, its plan and the date it holds until in the header. The activate
+    /// button is offered only while the license does not allow the program to drive the clients.
     /// </summary>
     private void RefreshLicenseUi()
     {
@@ -43,7 +43,7 @@ public partial class MainWindow : Window
 
     /// <summary>
     /// The dialog waits for the activation, so a nested frame keeps the dispatcher running until it
-    /// ends: the licence's awaits, and a validation that holds its gate, resume on this thread. A
+    /// ends: the license's awaits, and a validation that holds its gate, resume on this thread. A
     /// refused key throws with the server's message.
     /// </summary>
     private void ActivateLicense(string key)

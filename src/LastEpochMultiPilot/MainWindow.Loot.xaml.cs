@@ -35,7 +35,8 @@ public partial class MainWindow
     private int uniqueCatalogTotal;
 
     /// <summary>
-    /// The loot history sits over the last focused game, or over any open one before a focus change.
+    /// The loot history sits over the last focused game, or over any open one before a focus
+    /// change.
     /// </summary>
     private ClientSlot? HudSource() =>
         Slots.FirstOrDefault(slot => slot.Number == lastFocusedGame && slot.GamePid > 0) ?? Slots.FirstOrDefault(slot => slot.GamePid > 0);

@@ -20,7 +20,7 @@ public partial class MainWindow : Window
     /// </summary>
     private bool ready;
     /// <summary>
-    /// A hidden preview panel: no hotkeys, no input hook, no licence services.
+    /// A hidden preview panel: no hotkeys, no input hook, no license services.
     /// </summary>
     private bool preview;
     /// <summary>
@@ -91,10 +91,11 @@ public partial class MainWindow : Window
         {
             if (preview) return;
             await Guard(PrepareStartAccess);
-            // The check closes the panel when an elevated copy takes over; nothing else starts then.
+            // The check closes the panel when an elevated copy takes over; nothing else starts
+            // then.
             if (!IsVisible) return;
             if (session is not null) await Guard(session.Initialize);
-            // Running clients are adopted once the cached licence is loaded, which opening their
+            // Running clients are adopted once the cached license is loaded, which opening their
             // channels needs.
             await Guard(() => customerServices);
             await Guard(StartClientsAsync);

@@ -54,7 +54,7 @@ internal sealed class SessionHost
     }
 
     /// <summary>
-    /// Runs again after a licence activation: the data folders exist and the cached licence is
+    /// Runs again after a license activation: the data folders exist and the cached license is
     /// read again, so the panel sees the new state at once.
     /// </summary>
     public Task Initialize()
