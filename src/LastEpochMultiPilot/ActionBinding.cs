@@ -65,6 +65,13 @@ namespace LastEpochMultiPilot
         }
 
         /// <summary>
+        /// The buttons offered for warping: each controller button once, under its first name or
+        /// under the stored name of it; a stored shortcut that is none of them stays on offer.
+        /// </summary>
+        public static string[] ButtonChoices(string stored) => ControllerButtons.Keys.Append(stored)
+            .GroupBy(ParseButtons).Select(names => names.Contains(stored) ? stored : names.First()).ToArray();
+
+        /// <summary>
         /// XInput button bits by name, with the short names of the same buttons.
         /// </summary>
         public static readonly IReadOnlyDictionary<string, ushort> ControllerButtons = new Dictionary<string, ushort>(StringComparer.OrdinalIgnoreCase)

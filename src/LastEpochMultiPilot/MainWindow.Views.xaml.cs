@@ -33,11 +33,7 @@ public partial class MainWindow : Window
         NameplateFont.SelectedValuePath = nameof(NameplateOptions.FontOption.Key);
         foreach (var colorSelector in new[] { SharedNameplateColor, P1NameColor, P2NameColor, P3NameColor, P4NameColor })
             colorSelector.ItemsSource = NameplateColors;
-        // Every controller button is offered once for warping, under its first name or under the
-        // stored name of it; a stored shortcut that is none of them stays on offer.
-        WarpControllerSelector.ItemsSource = ActionBinding.ControllerButtons.Keys.Append(preferences.WarpController)
-            .GroupBy(ActionBinding.ParseButtons)
-            .Select(names => names.Contains(preferences.WarpController) ? preferences.WarpController : names.First()).ToArray();
+        WarpControllerSelector.ItemsSource = ActionBinding.ButtonChoices(preferences.WarpController);
     }
 
     /// <summary>
