@@ -300,7 +300,7 @@ public sealed partial class FocusCycleHook : IDisposable
     /// The high bit reports whether the key is down at the moment of the call, not when the event
     /// was generated.
     /// </summary>
-    private static bool IsKeyDownNative(int keyCode) => (GetAsyncKeyState(keyCode) & 0x8000) != 0;
+    internal static bool IsKeyDownNative(int keyCode) => (GetAsyncKeyState(keyCode) & 0x8000) != 0;
 
     [DllImport("user32.dll", SetLastError = true)]
     private static extern nint SetWindowsHookEx(int idHook, HookProc lpfn, nint hMod, uint dwThreadId);

@@ -208,8 +208,8 @@ internal abstract class GameHudWindow : Window
     [System.Runtime.InteropServices.DllImport("user32.dll")] private static extern bool IsWindowVisible(nint window);
     [System.Runtime.InteropServices.DllImport("user32.dll")] private static extern bool IsIconic(nint window);
     [System.Runtime.InteropServices.DllImport("user32.dll")] private static extern uint GetDpiForWindow(nint window);
-    [System.Runtime.InteropServices.DllImport("user32.dll")] private static extern nint GetWindowLongPtrW(nint window, int index);
-    [System.Runtime.InteropServices.DllImport("user32.dll")] private static extern nint SetWindowLongPtrW(nint window, int index, nint value);
+    [System.Runtime.InteropServices.DllImport("user32.dll")] internal static extern nint GetWindowLongPtrW(nint window, int index);
+    [System.Runtime.InteropServices.DllImport("user32.dll")] internal static extern nint SetWindowLongPtrW(nint window, int index, nint value);
     [System.Runtime.InteropServices.DllImport("user32.dll")] private static extern bool SetWindowPos(nint window, nint after, int x, int y, int width, int height, uint flags);
 
     /// <summary>

@@ -26,12 +26,12 @@ internal static class GameTap
     /// </summary>
     internal static void Protect(nint hwnd, bool interactive)
     {
-        long current = GetWindowLongPtrW(hwnd, GWL_EXSTYLE).ToInt64();
+        long current = GameHudWindow.GetWindowLongPtrW(hwnd, GWL_EXSTYLE).ToInt64();
         long style = current | WS_EX_NOACTIVATE | WS_EX_TOOLWINDOW;
         style = interactive ? style & ~WS_EX_TRANSPARENT : style | WS_EX_TRANSPARENT | WS_EX_LAYERED;
         if (style != current)
         {
-            SetWindowLongPtrW(hwnd, GWL_EXSTYLE, new IntPtr(style));
+            GameHudWindow.SetWindowLongPtrW(hwnd, GWL_EXSTYLE, new IntPtr(style));
         }
         if (GetWindowDisplayAffinity(hwnd, out uint affinity) && affinity != WDA_EXCLUDEFROMCAPTURE)
         {
@@ -81,8 +81,6 @@ internal static class GameTap
         root.LayoutTransform = identity ? Transform.Identity : new ScaleTransform(x, y);
     }
 
-    [DllImport("user32.dll")] private static extern nint GetWindowLongPtrW(nint window, int index);
-    [DllImport("user32.dll")] private static extern nint SetWindowLongPtrW(nint window, int index, nint value);
     [DllImport("user32.dll")] private static extern bool GetWindowDisplayAffinity(nint window, out uint affinity);
     [DllImport("user32.dll")] private static extern bool SetWindowDisplayAffinity(nint window, uint affinity);
 }

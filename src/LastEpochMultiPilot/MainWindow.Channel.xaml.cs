@@ -380,7 +380,7 @@ public partial class MainWindow
     /// </summary>
     private static bool KeyHeld(int code, int modifiers)
     {
-        static bool Down(int key) => (GetAsyncKeyState(key) & 0x8000) != 0;
+        static bool Down(int key) => FocusCycleHook.IsKeyDownNative(key);
         return Down(code) && ((modifiers & 1) == 0 || Down(0x12)) && ((modifiers & 2) == 0 || Down(0x11))
             && ((modifiers & 4) == 0 || Down(0x10)) && ((modifiers & 8) == 0 || Down(0x5B) || Down(0x5C));
     }
@@ -411,7 +411,4 @@ public partial class MainWindow
     /// </summary>
     [DllImport("xinput1_4.dll")]
     private static extern int XInputGetState(int userIndex, out XInputState state);
-
-    [DllImport("user32.dll")]
-    private static extern short GetAsyncKeyState(int key);
 }
