@@ -43,7 +43,9 @@ internal static class PlayerLabels
             : 0;
 
     internal static double SmoothFade(long elapsedMilliseconds, bool reducedMotion) =>
-        SmoothFade(elapsedMilliseconds, 4000);
+        reducedMotion
+            ? elapsedMilliseconds is >= 0 and < 4000 ? 1 : 0
+            : SmoothFade(elapsedMilliseconds, 4000);
 
     internal static double SmoothFade(long elapsedMilliseconds, int visibilityMilliseconds = 4000)
     {

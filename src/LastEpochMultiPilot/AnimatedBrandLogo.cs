@@ -195,7 +195,7 @@ public sealed class AnimatedBrandLogo : FrameworkElement
             var drawing = new DrawingGroup
             {
                 Opacity = id == "spark"
-                    ? 1
+                    ? 0
                     : Number(element, "opacity", 1)
             };
 
