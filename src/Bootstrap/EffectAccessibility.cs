@@ -6,15 +6,15 @@ internal static class PlayerLabels
 {
     /// <summary>
     /// Drops control characters and angle brackets, then caps the length at 24 characters when
-    /// diablo is set and 63 otherwise. If nothing usable is left, the label falls back to a fixed
-    /// prefix followed by the relic number.
+    /// in privacy mode and 63 otherwise. If nothing usable is left, the label falls back to a fixed
+    /// prefix followed by the slot number.
     /// </summary>
-    internal static string BuildSafeLabel(int relic, bool diablo, string? diabloSmall, string? lastEpoch)
+    internal static string BuildSafeLabel(int number, bool privacyMode, string? alias, string? ownName)
     {
-        string text = diablo ? diabloSmall ?? Resources.LookupData.CachedString37() : lastEpoch ?? Resources.LookupData.CachedString37();
+        string text = privacyMode ? alias ?? Resources.LookupData.CachedString37() : ownName ?? Resources.LookupData.CachedString37();
         // The cap is applied before Trim, so leading spaces count toward it.
-        string clean = new string(text.Where(character => !char.IsControl(character) && character is not '<' and not '>').Take(diablo ? 24 : 63).ToArray()).Trim();
-        return string.IsNullOrWhiteSpace(clean) ? $"{Resources.LookupData.CachedString283()}{relic}" : clean;
+        string clean = new string(text.Where(character => !char.IsControl(character) && character is not '<' and not '>').Take(privacyMode ? 24 : 63).ToArray()).Trim();
+        return string.IsNullOrWhiteSpace(clean) ? $"{Resources.LookupData.CachedString283()}{number}" : clean;
     }
 
     internal static GlowPreset GetGlowPreset(int relic)
