@@ -17,10 +17,10 @@ internal static class PlayerLabels
         return string.IsNullOrWhiteSpace(clean) ? $"{Resources.LookupData.CachedString283()}{number}" : clean;
     }
 
-    internal static GlowPreset GetGlowPreset(int relic)
+    internal static GlowPreset GetGlowPreset(int legendaryPotential)
     {
-        // Relic values below 0 get the mildest preset and values above 4 get the strongest.
-        GlowPreset style = Math.Clamp(relic, 0, 4) switch
+        // Legendary potential below 0 gets the mildest preset and above 4 gets the strongest.
+        return Math.Clamp(legendaryPotential, 0, 4) switch
         {
             0 => new(1.01, 0.95, 1, 380, 3, 0.95),
             1 => new(1.035, 0.86, 1, 540, 6, 0.44),
@@ -28,7 +28,6 @@ internal static class PlayerLabels
             3 => new(1.09, 0.68, 3, 660, 15, 0.74),
             _ => new(1.14, 0.56, 4, 700, 22, 0.92)
         };
-        return style;
     }
 
     /// <summary>
