@@ -6,8 +6,8 @@ namespace Bootstrap;
 /// <summary>
 /// Lists saved records read-only; saving returns a Task for callers to await.
 /// </summary>
-interface IRecordStore<O>
+interface IRecordStore<TRecord>
 {
-    IReadOnlyList<O> GetAll();
-    Task SaveAsync(O p0);
+    IReadOnlyList<TRecord> GetAll();
+    Task SaveAsync(TRecord record);
 }
