@@ -405,7 +405,7 @@ public sealed partial class FocusCycleHook : IDisposable
 
         public override bool Equals(object obj)
         {
-            return obj is FocusState d && this.Equals(d);
+            return obj is FocusState state && this.Equals(state);
         }
 
         public bool Equals(FocusState other)
