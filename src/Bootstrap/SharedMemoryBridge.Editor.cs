@@ -41,7 +41,7 @@ public sealed partial class SharedMemoryBridge {
 	/// <summary>
 	/// Opens or closes the game-side layout edit session.
 	/// </summary>
-	internal void BeginLayoutEditSession(bool editing) => layoutEditor.BeginLayoutEditSession(editing);
+	internal void SetLayoutEditSession(bool editing) => layoutEditor.SetLayoutEditSession(editing);
 }
 
 /// <summary>
@@ -50,5 +50,5 @@ public sealed partial class SharedMemoryBridge {
 sealed class LayoutEditor {
 	readonly MemoryMappedViewAccessor view;
 	public LayoutEditor(MemoryMappedViewAccessor view) => this.view = view;
-	public void BeginLayoutEditSession(bool editing) => view.Write(84, editing ? 1u : 0u);
+	public void SetLayoutEditSession(bool editing) => view.Write(84, editing ? 1u : 0u);
 }

@@ -24,7 +24,7 @@ public sealed partial class SharedMemoryBridge : IDisposable {
 	}
 	public void WriteHeartbeat(bool visible) {
 		ackView.Write(64, visible ? 1u : 0u); ackView.Write(72, (ulong)Environment.TickCount64);
-		if(!visible) layoutEditor.BeginLayoutEditSession(false);
+		if(!visible) layoutEditor.SetLayoutEditSession(false);
 	}
 	/// <summary>
 	/// Disabled config and a hidden heartbeat are written before the views close. Each view is

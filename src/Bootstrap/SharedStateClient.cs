@@ -119,7 +119,7 @@ public sealed partial class SharedStateClient : IDisposable
     /// Opens the game-side layout edit session while the panel's loot overlay is edited, and
     /// closes it after.
     /// </summary>
-    public void EditLayout(bool editing) => bridge.BeginLayoutEditSession(editing);
+    public void EditLayout(bool editing) => bridge.SetLayoutEditSession(editing);
 
     public void Dispose() => bridge.Dispose();
 }
