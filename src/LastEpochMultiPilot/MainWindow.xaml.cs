@@ -457,7 +457,7 @@ public partial class MainWindow
     /// slots 1 to 4, and 3199 stops follow mode. Other messages are left unhandled, and the return
     /// value is always zero.
     /// </summary>
-    private IntPtr Message(IntPtr hwnd, int message, IntPtr w, IntPtr l, ref bool handled)
+    private IntPtr Message(IntPtr hwnd, int message, IntPtr wParam, IntPtr lParam, ref bool handled)
     {
         if (message == 0x0312)
         {
@@ -466,7 +466,7 @@ public partial class MainWindow
             handled = true;
             return IntPtr.Zero;
         }
-        int id = w.ToInt32();
+        int id = wParam.ToInt32();
         if (id == 3199) StopFollow();
         else if (id is >= 3101 and <= 3104) FocusSlot(id - 3100);
         handled = true;
@@ -631,13 +631,13 @@ public partial class MainWindow
             : !nameplates.PerPlayer ? nameplates.SharedColor
             : nameplates.PlayerColors?.ElementAtOrDefault(number - 1) ?? "Blue";
         // Unknown color names fall back to the Blue palette entry.
-        var color = NameplateOptions.Palette.GetValueOrDefault(colorName ?? "Blue", NameplateOptions.Palette["Blue"]);
+        var rgb = NameplateOptions.Palette.GetValueOrDefault(colorName ?? "Blue", NameplateOptions.Palette["Blue"]);
         // Palette components run from 0 to 1 and are scaled to bytes. For example, 0.5 becomes
         // 128, because 127.5 rounds to the even number.
         return System.Windows.Media.Color.FromRgb(
-            (byte)Math.Round(color[0] * 255),
-            (byte)Math.Round(color[1] * 255),
-            (byte)Math.Round(color[2] * 255));
+            (byte)Math.Round(rgb[0] * 255),
+            (byte)Math.Round(rgb[1] * 255),
+            (byte)Math.Round(rgb[2] * 255));
     }
 
     private void EditLootOverlay_Click(object sender, RoutedEventArgs e)
