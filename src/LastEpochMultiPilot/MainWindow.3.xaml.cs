@@ -95,14 +95,14 @@ namespace LastEpochMultiPilot
                 SetActivity(LookupData.Hg());
                 return;
             }
-            var list = new List<string>();
+            var errors = new List<string>();
             foreach (ClientSlot slot in Slots)
             {
                 // One slot failing does not stop the others. Repeated messages are joined only
                 // once.
-                try { await session.LaunchGame(slot); } catch (Exception ex) { list.Add(ex.Message); }
+                try { await session.LaunchGame(slot); } catch (Exception ex) { errors.Add(ex.Message); }
             }
-            if (list.Count > 0) throw new InvalidOperationException(string.Join(LookupData.Cz(), list.Distinct()));
+            if (errors.Count > 0) throw new InvalidOperationException(string.Join(LookupData.Cz(), errors.Distinct()));
         }
 
         private async Task CheckForRestartAsync()
