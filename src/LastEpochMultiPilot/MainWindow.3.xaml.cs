@@ -13,7 +13,7 @@ namespace LastEpochMultiPilot
     {
         private void OnClosedStopMonitor(object sender, EventArgs e) => StopBossMonitor();
 
-        private Task ShutdownAsync()
+        private Task ApplyUpdateAndCloseAsync()
         {
             session?.SavePreferences();
             customerUpdates.zy();
@@ -52,7 +52,7 @@ namespace LastEpochMultiPilot
 
         private async void OnCloseClick(object sender, RoutedEventArgs e)
         {
-            // While updates are not ready, the close button runs an update check instead and
+            // While updates are not ready, the update button runs an update check instead and
             // leaves the window open.
             if (!customerUpdates.Ready)
             {
@@ -66,7 +66,7 @@ namespace LastEpochMultiPilot
                 SetActivity(LookupData.HG());
                 return;
             }
-            await Guard(ShutdownAsync);
+            await Guard(ApplyUpdateAndCloseAsync);
         }
 
         private async void OnActivateClick(object sender, RoutedEventArgs e)
