@@ -102,7 +102,7 @@ public partial class MainWindow : Window
             // Local time to the second; two bundles made within the same second get the same name.
             var zipPath = Path.Combine(supportDir, $"soporte_epocha_{DateTime.Now:yyyyMMdd_HHmmss}.zip");
             // Slots with a blank status path contribute no file.
-            var files = Slots.Select(s => s.State.StatusPath).Where(p => !string.IsNullOrWhiteSpace(p)).ToArray();
+            var files = Slots.Select(slot => slot.State.StatusPath).Where(path => !string.IsNullOrWhiteSpace(path)).ToArray();
             var context = SupportLogBundle.BuildContext(Slots, AppVersion);
             // Zipping runs off the UI thread so the window stays responsive.
             await Task.Run(() => SupportLogBundle.Create(zipPath, root, files, context));
@@ -230,6 +230,6 @@ internal sealed class BossMonitorWindow : Window
             hazards.Children.Add(new TextBlock { Text = line, FontSize = 11, Foreground = line.Contains(AppText.CurrentPhase) ? Brushes.Gold : Brushes.LightGray, TextWrapping = TextWrapping.Wrap, Margin = new Thickness(0, 3, 0, 3) });
     }
 
-    [DllImport("user32.dll", EntryPoint = "GetWindowLongPtrW")] private static extern nint GetStyle(nint h, int index);
-    [DllImport("user32.dll", EntryPoint = "SetWindowLongPtrW")] private static extern nint SetStyle(nint h, int index, nint value);
+    [DllImport("user32.dll", EntryPoint = "GetWindowLongPtrW")] private static extern nint GetStyle(nint window, int index);
+    [DllImport("user32.dll", EntryPoint = "SetWindowLongPtrW")] private static extern nint SetStyle(nint window, int index, nint value);
 }
