@@ -200,9 +200,9 @@ public sealed class AnimatedBrandLogo : FrameworkElement
             };
 
             var clipPath = Value(element, "clip-path", "");
-            // Hex turns "url(#c1)" into "c1". The value must be longer than "url(#" (5 chars) to
+            // ReferenceId turns "url(#c1)" into "c1". The value must be longer than "url(#" (5 chars) to
             // name anything.
-            if (clipPath.Length > 5 && clips.TryGetValue(Hex(clipPath), out var clip))
+            if (clipPath.Length > 5 && clips.TryGetValue(ReferenceId(clipPath), out var clip))
             {
                 drawing.ClipGeometry = clip;
             }
@@ -373,7 +373,7 @@ public sealed class AnimatedBrandLogo : FrameworkElement
             if (fill.StartsWith("url(", StringComparison.Ordinal))
             {
                 // An unknown gradient id yields no brush, so nothing is filled.
-                return brushes.GetValueOrDefault(Hex(fill));
+                return brushes.GetValueOrDefault(ReferenceId(fill));
             }
             var brush = new SolidColorBrush(ParseColor(fill));
             brush.Freeze();
@@ -560,7 +560,7 @@ public sealed class AnimatedBrandLogo : FrameworkElement
                 : fallback;
         }
 
-        private static string Hex(string value)
+        private static string ReferenceId(string value)
         {
             return value[(value.IndexOf('#') + 1)..].TrimEnd(')');
         }
