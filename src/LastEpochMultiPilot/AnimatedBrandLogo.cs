@@ -307,8 +307,8 @@ public sealed class AnimatedBrandLogo : FrameworkElement
                     AppendTransform(drawing, drift);
                     // A separate transform is appended after the entrance offset, so the drift
                     // adds to the settled position.
-                    Animate(drift, TranslateTransform.XProperty, 2.4, 6.0, [(0, 0), (3, 1.5), (6, 0)], easeComplete: true);
-                    Animate(drift, TranslateTransform.YProperty, 2.4, 6.0, [(0, 0), (3, 1), (6, 0)], easeComplete: true);
+                    Animate(drift, TranslateTransform.XProperty, 2.4, 6.0, [(0, 0), (3, 1.5), (6, 0)], easeInOut: true);
+                    Animate(drift, TranslateTransform.YProperty, 2.4, 6.0, [(0, 0), (3, 1), (6, 0)], easeInOut: true);
                     break;
                 }
                 case "spark":
@@ -317,8 +317,8 @@ public sealed class AnimatedBrandLogo : FrameworkElement
                     AppendTransform(drawing, transform);
                     // The spark moves 110 units in 1.4 s and holds there, repeating every 5 s from
                     // 1.4 s.
-                    Animate(transform, TranslateTransform.XProperty, 1.4, 5.0, [(0, 0), (1.4, 110), (5, 110)], easeComplete: true);
-                    Animate(drawing, DrawingGroup.OpacityProperty, 1.4, 5.0, [(0, 0), (0.3, 0.4), (1.4, 0.4), (1.6, 0), (5, 0)], easeComplete: true);
+                    Animate(transform, TranslateTransform.XProperty, 1.4, 5.0, [(0, 0), (1.4, 110), (5, 110)], easeInOut: true);
+                    Animate(drawing, DrawingGroup.OpacityProperty, 1.4, 5.0, [(0, 0), (0.3, 0.4), (1.4, 0.4), (1.6, 0), (5, 0)], easeInOut: true);
                     break;
                 }
                 case "track_4":
@@ -358,24 +358,24 @@ public sealed class AnimatedBrandLogo : FrameworkElement
                         TrackLength(source),
                         2.4,
                         [(0, length * 0.06), (1.68, -length), (2.4, -length)],
-                        easeComplete: false);
+                        easeInOut: false);
                     break;
                 }
             }
         }
 
-        private Brush? BrushFor(string fill)
+        private Brush? BrushFor(string paint)
         {
-            if (fill == "none")
+            if (paint == "none")
             {
                 return null;
             }
-            if (fill.StartsWith("url(", StringComparison.Ordinal))
+            if (paint.StartsWith("url(", StringComparison.Ordinal))
             {
                 // An unknown gradient id yields no brush, so nothing is filled.
-                return brushes.GetValueOrDefault(ReferenceId(fill));
+                return brushes.GetValueOrDefault(ReferenceId(paint));
             }
-            var brush = new SolidColorBrush(ParseColor(fill));
+            var brush = new SolidColorBrush(ParseColor(paint));
             brush.Freeze();
             return brush;
         }
@@ -480,10 +480,10 @@ public sealed class AnimatedBrandLogo : FrameworkElement
         }
 
         /// <summary>
-        /// Loops forever from begin. Key times are offsets within one cycle. easeComplete eases
+        /// Loops forever from begin. Key times are offsets within one cycle. easeInOut eases
         /// each segment in and out, otherwise segments are linear.
         /// </summary>
-        private void Animate(Animatable target, DependencyProperty property, double begin, double duration, (double Time, double Value)[] keys, bool easeComplete)
+        private void Animate(Animatable target, DependencyProperty property, double begin, double duration, (double Time, double Value)[] keys, bool easeInOut)
         {
             var animation = new DoubleAnimationUsingKeyFrames
             {
@@ -493,7 +493,7 @@ public sealed class AnimatedBrandLogo : FrameworkElement
             };
             foreach (var key in keys)
             {
-                animation.KeyFrames.Add(easeComplete
+                animation.KeyFrames.Add(easeInOut
                     ? new EasingDoubleKeyFrame(
                         key.Value,
                         KeyTime.FromTimeSpan(TimeSpan.FromSeconds(key.Time)),
