@@ -13,7 +13,7 @@ namespace LastEpochMultiPilot;
 
 public partial class App : Application
 {
-    private Mutex? writerLease;
+    private Mutex? panelLease;
 
     public static bool RestartRequested { get; set; }
 
@@ -29,7 +29,7 @@ public partial class App : Application
             var createdNew = false;
             try
             {
-                writerLease = new Mutex(true, LookupData.d() + WindowsIdentity.GetCurrent().User!.Value, out createdNew);
+                panelLease = new Mutex(true, LookupData.d() + WindowsIdentity.GetCurrent().User!.Value, out createdNew);
             }
             catch (UnauthorizedAccessException)
             {
@@ -39,7 +39,7 @@ public partial class App : Application
             // a start waits briefly for it; an abandoned lease is owned all the same.
             try
             {
-                createdNew = createdNew || writerLease?.WaitOne(TimeSpan.FromSeconds(3)) == true;
+                createdNew = createdNew || panelLease?.WaitOne(TimeSpan.FromSeconds(3)) == true;
             }
             catch (AbandonedMutexException)
             {
@@ -63,8 +63,8 @@ public partial class App : Application
 
                 // The existing mutex is not owned here, so it is disposed without ReleaseMutex,
                 // which would throw.
-                writerLease?.Dispose();
-                writerLease = null;
+                panelLease?.Dispose();
+                panelLease = null;
                 Shutdown();
                 return;
             }
@@ -191,10 +191,10 @@ public partial class App : Application
     protected override void OnExit(ExitEventArgs e)
     {
         // The mutex is released before the restart below, so the new instance can own it.
-        if (writerLease is not null)
+        if (panelLease is not null)
         {
-            writerLease.ReleaseMutex();
-            writerLease.Dispose();
+            panelLease.ReleaseMutex();
+            panelLease.Dispose();
         }
         if (RestartRequested)
         {
