@@ -37,7 +37,7 @@ sealed class LootEntryView
         created = value.CollectedAt > 0
             ? value.CollectedAt
             : Environment.TickCount64;
-        var color = PlayerLabels.GetGlowPreset(value.LegendaryPotential);
+        var preset = PlayerLabels.GetGlowPreset(value.LegendaryPotential);
         var glowColor = value.LegendaryPotential switch
         {
             1 => Color.FromRgb(232, 170, 64),
@@ -49,9 +49,9 @@ sealed class LootEntryView
         glow = new DropShadowEffect
         {
             Color = glowColor,
-            BlurRadius = color.GlowRadius,
+            BlurRadius = preset.GlowRadius,
             ShadowDepth = value.LegendaryPotential > 0 ? 0 : 1,
-            Opacity = color.GlowOpacity
+            Opacity = preset.GlowOpacity
         };
         if (value.LegendaryPotential > 0)
         {
@@ -111,11 +111,11 @@ sealed class LootEntryView
         bool edit)
     {
         long age = now - created;
-        double lifetime = PlayerLabels.SmoothFade(
+        double fade = PlayerLabels.SmoothFade(
             age,
             row.VisibleMilliseconds);
         // Edit mode keeps expired rows visible, at 0.7 opacity.
-        Text.Visibility = edit || lifetime > 0
+        Text.Visibility = edit || fade > 0
             ? Visibility.Visible
             : Visibility.Collapsed;
         // The non-legendary opacity setting never dims legendary rows.
@@ -124,14 +124,14 @@ sealed class LootEntryView
                 options.NonLpOpacity,
                 0,
                 1);
-        if (edit && lifetime <= 0)
-            lifetime = .7;
+        if (edit && fade <= 0)
+            fade = .7;
         // The opacity dip starts 130 ms after pickup, like the scale keyframes. Each period dips
         // by sin² to the profile floor. Example: floor 0.6 at mid-period gives a factor of 0.6,
         // and at a quarter period 1 - 0.4 * 0.5 = 0.8.
         if (options.LootAnimations &&
             row.LegendaryPotential > 0 &&
-            lifetime > 0 &&
+            fade > 0 &&
             age >= 130)
         {
             var profile = PlayerLabels.GetGlowPreset(
@@ -142,12 +142,12 @@ sealed class LootEntryView
             {
                 double local = cycle % 1;
                 double wave = Math.Sin(local * Math.PI);
-                lifetime *= 1 - ((1 -
+                fade *= 1 - ((1 -
                     profile.OpacityFloor) * wave * wave);
             }
         }
         Text.Opacity = Math.Clamp(
-            lifetime * baseOpacity,
+            fade * baseOpacity,
             0,
             1);
         // Animations run only within the first min(visible time, 4 s). They are started or stopped
