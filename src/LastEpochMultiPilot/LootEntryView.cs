@@ -27,18 +27,18 @@ sealed class LootEntryView
     LootHistoryEntry row;
     readonly long created;
     readonly DropShadowEffect glow;
-    readonly Brush item;
+    readonly Brush itemBrush;
     bool animated;
 
-    internal LootEntryView(LootHistoryEntry value)
+    internal LootEntryView(LootHistoryEntry entry)
     {
-        row = value;
+        row = entry;
         // Falls back to creation time when the entry carries no pickup time.
-        created = value.CollectedAt > 0
-            ? value.CollectedAt
+        created = entry.CollectedAt > 0
+            ? entry.CollectedAt
             : Environment.TickCount64;
-        var preset = PlayerLabels.GetGlowPreset(value.LegendaryPotential);
-        var glowColor = value.LegendaryPotential switch
+        var preset = PlayerLabels.GetGlowPreset(entry.LegendaryPotential);
+        var glowColor = entry.LegendaryPotential switch
         {
             1 => Color.FromRgb(232, 170, 64),
             2 => Color.FromRgb(255, 191, 80),
@@ -50,12 +50,12 @@ sealed class LootEntryView
         {
             Color = glowColor,
             BlurRadius = preset.GlowRadius,
-            ShadowDepth = value.LegendaryPotential > 0 ? 0 : 1,
+            ShadowDepth = entry.LegendaryPotential > 0 ? 0 : 1,
             Opacity = preset.GlowOpacity
         };
-        if (value.LegendaryPotential > 0)
+        if (entry.LegendaryPotential > 0)
         {
-            Color core = value.LegendaryPotential >= 3
+            Color core = entry.LegendaryPotential >= 3
                 ? Color.FromRgb(255, 222, 151)
                 : Color.FromRgb(255, 205, 113);
             // A white band at 0.48 sits in a gold gradient. The shimmer transform slides it across
@@ -66,7 +66,7 @@ sealed class LootEntryView
             stops.Add(new(Colors.White, 0.48));
             stops.Add(new(core, 0.66));
             stops.Add(new(core, 1));
-            item = new LinearGradientBrush(
+            itemBrush = new LinearGradientBrush(
                 stops,
                 new(0, 0),
                 new(1, 0))
@@ -76,7 +76,7 @@ sealed class LootEntryView
         }
         else
         {
-            item = value.Targeted
+            itemBrush = entry.Targeted
                 ? new SolidColorBrush(
                     Color.FromRgb(255, 213, 128))
                 : Brushes.White;
@@ -92,17 +92,17 @@ sealed class LootEntryView
             RenderTransformOrigin = new(0, .5),
             Effect = glow
         };
-        Apply(value);
+        Apply(entry);
     }
 
     internal void UpdateEntry(
-        LootHistoryEntry value)
+        LootHistoryEntry entry)
     {
         // Rebuilding the inlines is skipped when the entry compares equal.
-        if (row == value)
+        if (row == entry)
             return;
-        row = value;
-        Apply(value);
+        row = entry;
+        Apply(entry);
     }
 
     internal void UpdateAge(
@@ -182,7 +182,7 @@ sealed class LootEntryView
         });
         Text.Inlines.Add(new Run(row.Item)
         {
-            Foreground = item,
+            Foreground = itemBrush,
             FontWeight = row.LegendaryPotential >= 3
                 ? FontWeights.Bold
                 : row.Targeted ||
