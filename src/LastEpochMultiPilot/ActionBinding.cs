@@ -10,8 +10,8 @@ namespace LastEpochMultiPilot
     /// </summary>
     public sealed class ActionBinding : Observable
     {
-        ushort btn;
-        bool shr;
+        ushort button;
+        bool shared;
         // The Keyboard text that keyboardCode and keyboardModifiers were parsed from; null when
         // they must be parsed again.
         string? keyboardCache;
@@ -21,11 +21,11 @@ namespace LastEpochMultiPilot
 
         public string Name { get { return this.name; } set { this.name = value; } }
 
-        public ushort Button { get { return this.btn; } set { this.btn = value; } }
+        public ushort Button { get { return this.button; } set { this.button = value; } }
 
         public string Trigger { get { return this.trigger; } set { this.trigger = value; } }
 
-        public bool Shared { get { return this.shr; } set { this.Set(ref this.shr, value, Resources.LookupData.Gi()); } }
+        public bool Shared { get { return this.shared; } set { this.Set(ref this.shared, value, Resources.LookupData.Gi()); } }
 
         public string Keyboard
         {
