@@ -105,7 +105,7 @@ namespace LastEpochMultiPilot
         {
             // The capacity of 12 matches the entries below; each Button value is a distinct
             // single-bit flag.
-            var actions = new List<ActionBinding>(12)
+            return new List<ActionBinding>(12)
             {
                 new ActionBinding()
                 {
@@ -164,7 +164,6 @@ namespace LastEpochMultiPilot
                     Name = Resources.LookupData.GS(), Button = 0x0008
                 },
             };
-            return actions;
         }
 
         /// <summary>
