@@ -154,11 +154,11 @@ internal abstract class GameHudWindow : Window
         GameTap.Protect(handle, interactive);
     }
 
-    private nint Message(nint window, int message, nint w, nint l, ref bool handled)
+    private nint Message(nint window, int message, nint wParam, nint lParam, ref bool handled)
     {
         // GameTap gets the first look at every message. When it handles one, its result is
         // returned unchanged.
-        nint result = GameTap.DrmMessage(message, l, ref handled);
+        nint result = GameTap.DrmMessage(message, lParam, ref handled);
         if (handled)
         {
             return result;
