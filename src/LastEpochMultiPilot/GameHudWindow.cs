@@ -158,7 +158,7 @@ internal abstract class GameHudWindow : Window
     {
         // GameTap gets the first look at every message. When it handles one, its result is
         // returned unchanged.
-        nint result = GameTap.DrmMessage(message, lParam, ref handled);
+        nint result = GameTap.MouseActivateMessage(message, lParam, ref handled);
         if (handled)
         {
             return result;

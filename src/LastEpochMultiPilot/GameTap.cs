@@ -60,7 +60,7 @@ internal static class GameTap
     /// Answers WM_MOUSEACTIVATE with MA_NOACTIVATE, so a click on the HUD never takes focus from
     /// the game. Other messages are left unhandled.
     /// </summary>
-    internal static nint DrmMessage(int msg, nint lParam, ref bool handled)
+    internal static nint MouseActivateMessage(int msg, nint lParam, ref bool handled)
     {
         if (msg != WM_MOUSEACTIVATE)
         {
