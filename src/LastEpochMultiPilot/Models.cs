@@ -196,15 +196,15 @@ public sealed class Preferences
         {
             // Bindings are matched to a default by Button and Trigger together; a default with no
             // keyboard key is skipped.
-            var old = ActionBinding.Defaults().FirstOrDefault(value =>
+            var defaultBinding = ActionBinding.Defaults().FirstOrDefault(value =>
                 value.Button == binding.Button && value.Trigger == binding.Trigger);
-            if (old == null || string.IsNullOrEmpty(old.Keyboard)) continue;
-            binding.Name = old.Name;
+            if (defaultBinding == null || string.IsNullOrEmpty(defaultBinding.Keyboard)) continue;
+            binding.Name = defaultBinding.Name;
             // A keyboard key the user already chose is kept; only empty ones take the default and
             // become shared.
             if (string.IsNullOrWhiteSpace(binding.Keyboard))
             {
-                binding.Keyboard = old.Keyboard;
+                binding.Keyboard = defaultBinding.Keyboard;
                 binding.Shared = true;
             }
         }
