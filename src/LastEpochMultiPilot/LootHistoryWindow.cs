@@ -48,12 +48,12 @@ sealed class LootHistoryWindow : GameHudWindow
         {
             Margin = new(0, 3, 0, 3)
         };
-        var stack = new Grid();
-        stack.RowDefinitions.Add(new()
+        var layout = new Grid();
+        layout.RowDefinitions.Add(new()
         {
             Height = GridLength.Auto
         });
-        stack.RowDefinitions.Add(new());
+        layout.RowDefinitions.Add(new());
         // The right margin keeps the drag surface clear of the finish button, which takes 61 wide
         // plus a 4 margin, so clicks reach the button.
         move = new()
@@ -93,7 +93,7 @@ sealed class LootHistoryWindow : GameHudWindow
         };
         exit.Click += (_, _) => finishEdit();
         editHeader.Children.Add(exit);
-        stack.Children.Add(editHeader);
+        layout.Children.Add(editHeader);
         var content = new Grid
         {
             ClipToBounds = true
@@ -111,7 +111,7 @@ sealed class LootHistoryWindow : GameHudWindow
         };
         content.Children.Add(empty);
         Grid.SetRow(content, 1);
-        stack.Children.Add(content);
+        layout.Children.Add(content);
         resize = new()
         {
             Width = 24,
@@ -126,7 +126,7 @@ sealed class LootHistoryWindow : GameHudWindow
             Template = ResizeHandleTemplate()
         };
         Grid.SetRow(resize, 1);
-        stack.Children.Add(resize);
+        layout.Children.Add(resize);
         // Frozen brushes cannot be changed later and can be reused without change tracking.
         editBorder.Freeze();
         editBackground.Freeze();
@@ -136,7 +136,7 @@ sealed class LootHistoryWindow : GameHudWindow
             BorderBrush = Brushes.Transparent,
             BorderThickness = new(0),
             CornerRadius = new(8),
-            Child = stack,
+            Child = layout,
             ClipToBounds = true
         };
         Content = panel;
@@ -225,31 +225,31 @@ sealed class LootHistoryWindow : GameHudWindow
     /// running animations and creation times carry over.
     /// </summary>
     internal void SetRows(
-        IReadOnlyList<LootHistoryEntry> values)
+        IReadOnlyList<LootHistoryEntry> entries)
     {
         rows.Children.Clear();
-        empty.Visibility = showingEdit && values.Count == 0
+        empty.Visibility = showingEdit && entries.Count == 0
             ? Visibility.Visible
             : Visibility.Collapsed;
 
         var ids = new HashSet<string>();
         int index = 0;
-        foreach (var value in values.Take(12))
+        foreach (var entry in entries.Take(12))
         {
             // Without an event key, the key is built from position and text. The index grows for
             // every entry, skipped ones included.
-            var key = value.EventKey.Length > 0
-                ? value.EventKey
-                : $"{index}{LookupData.KeySeparator()}{value.Player}{LookupData.KeySeparator()}{
-                    value.Item}{LookupData.KeySeparator()}{value.Detail}";
+            var key = entry.EventKey.Length > 0
+                ? entry.EventKey
+                : $"{index}{LookupData.KeySeparator()}{entry.Player}{LookupData.KeySeparator()}{
+                    entry.Item}{LookupData.KeySeparator()}{entry.Detail}";
             index++;
             // An entry whose key was already shown in this pass is dropped.
             if (!ids.Add(key))
                 continue;
             if (!rowCache.TryGetValue(key, out var row))
-                rowCache[key] = row = new(value);
+                rowCache[key] = row = new(entry);
             else
-                row.UpdateEntry(value);
+                row.UpdateEntry(entry);
             row.UpdateAge(
                 Environment.TickCount64,
                 options,
@@ -278,11 +278,11 @@ sealed class LootHistoryWindow : GameHudWindow
 
     internal void Update(
         nint game,
-        ScreenArea value,
+        ScreenArea area,
         double opacity,
         bool edit)
     {
-        area = value;
+        this.area = area;
         this.game = game;
         // The edit chrome changes only when the mode flips, not on every update.
         if (showingEdit != edit)
