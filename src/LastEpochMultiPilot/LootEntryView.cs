@@ -265,7 +265,7 @@ sealed class LootEntryView
             {
                 BeginTime = begin,
                 RepeatBehavior =
-                    new((double)profile.Pulses),
+                    new(profile.Pulses),
                 FillBehavior = FillBehavior.Stop
             });
         // Half a period with auto-reverse gives one glow swell per pulse. Example: potential 4
@@ -282,7 +282,7 @@ sealed class LootEntryView
                 BeginTime = begin,
                 AutoReverse = true,
                 RepeatBehavior =
-                    new((double)profile.Pulses),
+                    new(profile.Pulses),
                 FillBehavior = FillBehavior.Stop,
                 EasingFunction = new SineEase
                 {
