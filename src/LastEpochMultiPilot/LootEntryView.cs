@@ -140,8 +140,8 @@ sealed class LootEntryView
                 profile.PeriodMilliseconds;
             if (cycle < profile.Pulses)
             {
-                double local = cycle % 1;
-                double wave = Math.Sin(local * Math.PI);
+                double phase = cycle % 1;
+                double wave = Math.Sin(phase * Math.PI);
                 fade *= 1 - ((1 -
                     profile.OpacityFloor) * wave * wave);
             }
