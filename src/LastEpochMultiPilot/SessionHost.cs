@@ -59,7 +59,7 @@ internal sealed class SessionHost
     /// </summary>
     public Task Initialize()
     {
-        // The focus log is appended into this folder (MainWindow.g.cs).
+        // The focus log is appended into this folder (MainWindow.Actions.xaml.cs).
         Directory.CreateDirectory(Path.Combine(DataRoot, LookupData.ea()));
         CustomerLicense.RefreshCache();
         return Task.CompletedTask;
