@@ -16,18 +16,18 @@ namespace LastEpochMultiPilot {
         }
 
         private async Task ChangeFocusCoreAsync(int slotNumber) {
-            FocusContext2 context = new FocusContext2();
+            FocusChangeContext context = new FocusChangeContext();
             context.slotNumber = slotNumber;
             context.Owner = this;
             if (windowTransition || preview || !CustomerLicense.AllowsRuntime) {
                 return;
             }
-            ClientSlot focused = Slots.FirstOrDefault(context.IsSlotRunning);
+            ClientSlot focused = Slots.FirstOrDefault(context.IsTargetSlot);
             if (focused == null || !NativeWindows.IsProcessAlive(focused.GamePid, focused.GameCreated)) {
                 return;
             }
-            context.gamePid = NativeWindows.GetForegroundProcessId();
-            ClientSlot secondary = Slots.FirstOrDefault(context.IsPidRunning) ?? Slots.FirstOrDefault(context.IsLastFocused);
+            context.foregroundPid = NativeWindows.GetForegroundProcessId();
+            ClientSlot secondary = Slots.FirstOrDefault(context.IsForegroundGame) ?? Slots.FirstOrDefault(context.IsLastFocused);
             context.focusVersion = FocusCycleHook.UserFocusSelectionVersion;
             EndLootHudEdit();
             windowTransition = true;
@@ -44,10 +44,10 @@ namespace LastEpochMultiPilot {
                 if (preferences.SmartFocus && secondary != null && !ReferenceEquals(secondary, focused) && NativeWindows.IsProcessAlive(secondary.GamePid, secondary.GameCreated)) {
                     done = (await NativeWindows.FocusPairAsync(secondary.GamePid, focused.GamePid, focusLifetime.Token, context.HasFocusVersionChanged)).Focused;
                 } else {
-                    done = await NativeWindows.SwitchToProcessAsync(focused.GamePid, context.gamePid, secondary?.GamePid ?? context.gamePid, context.gamePid == Environment.ProcessId, context.HasFocusVersionChanged);
+                    done = await NativeWindows.SwitchToProcessAsync(focused.GamePid, context.foregroundPid, secondary?.GamePid ?? context.foregroundPid, context.foregroundPid == Environment.ProcessId, context.HasFocusVersionChanged);
                 }
                 if (done && NativeWindows.GetForegroundProcessId() == focused.GamePid) {
-                    lastFocusedGame = focused.Number;
+                    lastFocusedSlot = focused.Number;
                     hoverSince = Environment.TickCount64;
                     SetActivity(LookupData.Hl() + focused.Key);
                     ShowFocusTag(focused);
@@ -108,7 +108,7 @@ namespace LastEpochMultiPilot {
         }
 
         private async void OnLaunchClick(object sender, RoutedEventArgs e) {
-            ClientSlotContext context = new ClientSlotContext();
+            LaunchHandler context = new LaunchHandler();
             context.Owner = this;
             if (session == null) {
                 return;

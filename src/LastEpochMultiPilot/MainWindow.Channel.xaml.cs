@@ -29,7 +29,7 @@ public partial class MainWindow
     /// <summary>
     /// Test pulses per slot number: the movement to send and the tick until which it is held.
     /// </summary>
-    private Dictionary<int, (Vector2, long)> tests = new();
+    private Dictionary<int, (Vector2, long)> testPulses = new();
     /// <summary>
     /// Interact pulses per slot number, each held until the stored tick.
     /// </summary>
@@ -212,7 +212,7 @@ public partial class MainWindow
                 slot.FollowStatus = !driven ? "Not following." : warping ? "Warping to slot 1."
                     : slot.Zone == leader!.Zone ? "Following." : "In another zone.";
             }
-            if (FollowRules.Held(tests, slot.Number, now, test => test.Item2, out var pulse)) (move, idle) = (pulse.Item1, false);
+            if (FollowRules.Held(testPulses, slot.Number, now, test => test.Item2, out var pulse)) (move, idle) = (pulse.Item1, false);
             if (FollowRules.Held(interactPulses, slot.Number, now, until => until, out _)) flags |= ChannelFlags.Interact;
             channel.Write(move, idle, preferences.KeepActive, preferences.TargetFps, flags);
             channel.WriteLines(preferences.StatusLines, colors);
@@ -258,7 +258,7 @@ public partial class MainWindow
     private void ShutdownChannels()
     {
         CancelWarps();
-        tests.Clear();
+        testPulses.Clear();
         interactPulses.Clear();
         foreach (var slot in Slots)
             ReleaseClient(slot);

@@ -175,7 +175,7 @@ public partial class MainWindow : Window
     /// Closure of OnLaunchClick: launches the slot's game through the session, then attaches it
     /// as the launch buttons do once its process is open.
     /// </summary>
-    private sealed class ClientSlotContext
+    private sealed class LaunchHandler
     {
         public MainWindow Owner = null!;
         public ClientSlot? slot;

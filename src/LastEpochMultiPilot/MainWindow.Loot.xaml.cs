@@ -39,7 +39,7 @@ public partial class MainWindow
     /// change.
     /// </summary>
     private ClientSlot? HudSource() =>
-        Slots.FirstOrDefault(slot => slot.Number == lastFocusedGame && slot.GamePid > 0) ?? Slots.FirstOrDefault(slot => slot.GamePid > 0);
+        Slots.FirstOrDefault(slot => slot.Number == lastFocusedSlot && slot.GamePid > 0) ?? Slots.FirstOrDefault(slot => slot.GamePid > 0);
 
     /// <summary>
     /// Places the focus tag over the newly focused game while it fades, and the loot history over

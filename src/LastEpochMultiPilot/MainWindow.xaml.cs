@@ -223,7 +223,7 @@ public partial class MainWindow
     {
         CancelWarps();
         following = false;
-        tests.Clear();
+        testPulses.Clear();
         interactPulses.Clear();
         foreach (var p in Slots)
             p.Channel?.Write(Vector2.Zero, true, preferences.KeepActive, preferences.TargetFps);
@@ -258,7 +258,7 @@ public partial class MainWindow
         // Each click is a discrete 220 ms burst.
         FocusSlot(player.Number);
         // The pulse is a vector of 0.45 pointing east, held until 220 ms from now.
-        tests[player.Number] = (new Vector2(0.45f, 0), Environment.TickCount64 + 220);
+        testPulses[player.Number] = (new Vector2(0.45f, 0), Environment.TickCount64 + 220);
         SetActivity($"{player.Key}: {AppText.MovementPulseEast}");
     }
 
@@ -649,7 +649,7 @@ public partial class MainWindow
         }
         // The last focused game is preferred, then any slot with a game process. Either way, a
         // window must exist for that process.
-        var source = Slots.FirstOrDefault(slot => slot.Number == lastFocusedGame && slot.GamePid > 0)
+        var source = Slots.FirstOrDefault(slot => slot.Number == lastFocusedSlot && slot.GamePid > 0)
             ?? Slots.FirstOrDefault(slot => slot.GamePid > 0);
         if (source is null || NativeWindows.FindWindowByProcess(source.GamePid, false) == IntPtr.Zero)
         {
