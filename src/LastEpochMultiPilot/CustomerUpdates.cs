@@ -3,8 +3,9 @@ using Velopack;
 namespace LastEpochMultiPilot;
 
 /// <summary>
-/// Velopack updates from CustomerBuild.UpdatesUrl. A() checks and downloads; zy() applies the
-/// downloaded release, from the update button or, with automatic updates on, when the panel closes.
+/// Velopack updates from CustomerBuild.UpdatesUrl. CheckAndDownloadAsync checks and downloads;
+/// ApplyPendingUpdate applies the downloaded release, from the update button or, with automatic
+/// updates on, when the panel closes.
 /// </summary>
 internal sealed class CustomerUpdates
 {
@@ -15,7 +16,7 @@ internal sealed class CustomerUpdates
 
     public string Message { get; private set; } = "";
 
-    public async Task A(bool installOnClose)
+    public async Task CheckAndDownloadAsync(bool installOnClose)
     {
         // A copy that was not installed by Velopack (for example a build run from source) cannot
         // update itself.
@@ -42,7 +43,7 @@ internal sealed class CustomerUpdates
     /// Starts Velopack's updater, which waits for this process to exit, applies the release and,
     /// when asked, starts the panel again. The release is handed over once.
     /// </summary>
-    public void zy(bool restart = true)
+    public void ApplyPendingUpdate(bool restart = true)
     {
         if (pending is not null)
         {

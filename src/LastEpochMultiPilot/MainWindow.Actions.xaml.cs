@@ -78,7 +78,7 @@ namespace LastEpochMultiPilot {
         private async Task CheckCustomerUpdatesAsync(bool showMessages) {
             updateAction.IsEnabled = false;
             try {
-                await customerUpdates.A(preferences.AutomaticUpdates);
+                await customerUpdates.CheckAndDownloadAsync(preferences.AutomaticUpdates);
                 RefreshLicenseUi();
                 if (showMessages || customerUpdates.Ready) {
                     SetActivity(customerUpdates.Message);

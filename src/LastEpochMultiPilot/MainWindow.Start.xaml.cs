@@ -114,7 +114,7 @@ public partial class MainWindow : Window
             // restart the panel asked for is then Velopack's, after the update, not OnExit's.
             if (preferences.AutomaticUpdates && customerUpdates.Ready)
             {
-                customerUpdates.zy(App.RestartRequested);
+                customerUpdates.ApplyPendingUpdate(App.RestartRequested);
                 App.RestartRequested = false;
             }
         };

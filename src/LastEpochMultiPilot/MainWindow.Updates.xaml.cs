@@ -16,7 +16,7 @@ namespace LastEpochMultiPilot
         private Task ApplyUpdateAndCloseAsync()
         {
             session?.SavePreferences();
-            customerUpdates.zy();
+            customerUpdates.ApplyPendingUpdate();
             exiting = true;
             Close();
             return Task.CompletedTask;
