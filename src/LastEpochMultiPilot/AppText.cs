@@ -38,7 +38,7 @@ public static class AppText
     /// <summary>
     /// The program that opens the data folder.
     /// </summary>
-    public const string DiagnosticFolder = "explorer.exe";
+    public const string FileExplorer = "explorer.exe";
     public const string SwitchingTwoClientsUnavailable = "Switching between two clients is unavailable: a number key is taken by another program.";
     public const string GameWindowRequired = "A running game window is required.";
     public const string EditLootOverlay = "Edit loot overlay";

@@ -11,7 +11,7 @@ internal static class Elevation
     /// elevated copy (runas), and the result is false either way: on refusal nothing runs, and on
     /// consent the elevated copy takes over, so the caller closes this one.
     /// </summary>
-    public static Task<bool> EnsureEditor()
+    public static Task<bool> EnsureAdministrator()
     {
         using (var identity = WindowsIdentity.GetCurrent())
         {

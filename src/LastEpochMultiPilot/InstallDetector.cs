@@ -13,7 +13,7 @@ public static class InstallDetector
     /// True when a restart is needed: the game named in the remembered install paths was written
     /// after this process started. The panel then closes and starts again.
     /// </summary>
-    public static Task<bool> IsGameInstalledAsync() => Task.Run(() =>
+    public static Task<bool> IsGameUpdatedSinceStartAsync() => Task.Run(() =>
     {
         var file = Path.Combine(SessionHost.DefaultDataRoot, InstallPaths.FileName);
         if (!File.Exists(file)) return false;

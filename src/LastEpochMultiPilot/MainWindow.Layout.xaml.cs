@@ -396,7 +396,7 @@ public partial class MainWindow : Window
         WireToggle(CheckUpdates, Settings_Changed);
         WireToggle(AutomaticUpdates, Settings_Changed);
         WireToggle(AccountTracking, Settings_Changed);
-        updateAction.Click += OnCloseClick;
+        updateAction.Click += OnUpdateClick;
         PreferencesSection.Content = Stack(
             SteamPathBox, GamePathBox, savePathsButton, diagnosticsButton, BossInspectorButton, StartWindowsEnabled,
             CloseBehavior, CheckUpdates, AutomaticUpdates, AccountTracking, updateAction);

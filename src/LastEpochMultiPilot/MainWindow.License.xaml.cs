@@ -61,7 +61,7 @@ public partial class MainWindow : Window
     }
 
     /// <summary>
-    /// The update button (OnCloseClick) is shown in customer builds and stays disabled while a
+    /// The update button (OnUpdateClick) is shown in customer builds and stays disabled while a
     /// check is running.
     /// </summary>
     private void RefreshUpdateButtons()

@@ -50,7 +50,7 @@ namespace LastEpochMultiPilot
             finally { customerRefreshBusy = false; }
         }
 
-        private async void OnCloseClick(object sender, RoutedEventArgs e)
+        private async void OnUpdateClick(object sender, RoutedEventArgs e)
         {
             // While updates are not ready, the update button runs an update check instead and
             // leaves the window open.
@@ -107,7 +107,7 @@ namespace LastEpochMultiPilot
 
         private async Task CheckForRestartAsync()
         {
-            if (await InstallDetector.IsGameInstalledAsync())
+            if (await InstallDetector.IsGameUpdatedSinceStartAsync())
             {
                 SetActivity(LookupData.HH());
                 App.RestartRequested = true;
@@ -117,7 +117,7 @@ namespace LastEpochMultiPilot
 
         private async Task RestartIfUpdatedAsync()
         {
-            if (await InstallDetector.IsGameInstalledAsync())
+            if (await InstallDetector.IsGameUpdatedSinceStartAsync())
             {
                 App.RestartRequested = true;
                 Close();

@@ -347,7 +347,7 @@ public partial class MainWindow
         if (!OperatingSystem.IsWindowsVersionAtLeast(10, 0, 17763))
             MessageBox.Show("Windows 11 is required.", AppText.ProductName, MessageBoxButton.OK,
                 MessageBoxImage.Warning);
-        if (!await Elevation.EnsureEditor())
+        if (!await Elevation.EnsureAdministrator())
         {
             exiting = true;
             Close();
@@ -420,7 +420,7 @@ public partial class MainWindow
     private void Diagnostics_Click(object sender, RoutedEventArgs e)
     {
         if (session is not null)
-            Process.Start(new ProcessStartInfo(AppText.DiagnosticFolder, session.DataRoot) { UseShellExecute = true });
+            Process.Start(new ProcessStartInfo(AppText.FileExplorer, session.DataRoot) { UseShellExecute = true });
     }
 
     /// <summary>
