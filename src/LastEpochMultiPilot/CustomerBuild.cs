@@ -1,6 +1,6 @@
 namespace LastEpochMultiPilot;
 
-/// <summary>Identidad inmutable de la compilación para clientes.</summary>
+/// <summary>The fixed identity of the customer build.</summary>
 internal static class CustomerBuild
 {
     public const string AppName = "LastEpochMultiPilot";

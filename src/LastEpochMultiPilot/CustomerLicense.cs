@@ -126,7 +126,7 @@ internal static class CustomerLicense
 
     /// <summary>
     /// A rejected key is returned to the caller but does not overwrite _state, so a failed
-    /// activation never revokes a licence that is already valid.
+    /// activation never revokes a license that is already valid.
     /// </summary>
     internal static async Task<LicenseCheckResult> ActivateAsync(string licenseKey)
     {
