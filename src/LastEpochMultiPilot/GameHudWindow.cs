@@ -149,7 +149,7 @@ internal abstract class GameHudWindow : Window
         long style = GetWindowLongPtrW(handle, GWL_EXSTYLE).ToInt64() | NoAct | Tool;
         // NoActivate stays set in both modes so clicking the controls cannot steal focus from the
         // watched game.
-        style = interactive ? style & ~0x20L : style | 0x20L;
+        style = interactive ? style & ~GameTap.WS_EX_TRANSPARENT : style | GameTap.WS_EX_TRANSPARENT;
         SetWindowLongPtrW(handle, GWL_EXSTYLE, new IntPtr(style));
         GameTap.Protect(handle, interactive);
     }

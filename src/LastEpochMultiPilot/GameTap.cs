@@ -12,7 +12,7 @@ namespace LastEpochMultiPilot;
 internal static class GameTap
 {
     private const int GWL_EXSTYLE = -20;
-    private const long WS_EX_TRANSPARENT = 0x20;
+    internal const long WS_EX_TRANSPARENT = 0x20;
     private const long WS_EX_TOOLWINDOW = 0x80;
     private const long WS_EX_LAYERED = 0x80000;
     private const long WS_EX_NOACTIVATE = 0x08000000;
