@@ -80,7 +80,7 @@ public partial class App : Application
                 : 0;
         var window = new MainWindow(hiddenPanel, diagnostics, standbySlot);
         MainWindow = window;
-        if (e.Args.Contains(LookupData.D()) && e.Args.Contains(LookupData.f()))
+        if (hiddenPanel && e.Args.Contains(LookupData.f()))
         {
             var onboarding = new GettingStartedWindow
             {
@@ -110,7 +110,7 @@ public partial class App : Application
             });
             return;
         }
-        if (e.Args.Contains(LookupData.D()))
+        if (hiddenPanel)
         {
             if (e.Args.Contains(LookupData.G()))
             {
